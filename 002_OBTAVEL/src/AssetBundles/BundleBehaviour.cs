@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace OBTAVEL.AssetBundles {
+	public abstract class BundleBehaviour : MonoBehaviour {
+	}
+}

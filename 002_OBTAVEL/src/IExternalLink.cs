@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace OBTAVEL {
+
+	public interface IExternalLinkView {
+		bool IsStatic { get; }
+
+		void Show(bool param);
+	}
+
+    public interface IExternalLinkBuilder
+    {
+        void CreateLink();
+
+        void DestroyLink();
+    }
+
+}

@@ -1,0 +1,9 @@
+namespace OBTAVEL
+{
+    public interface IFadeCallbackReceiver
+    {
+        void OnScreenBeganToGetDark();
+
+        void OnScreenBecameFullyVisible();
+    }
+}

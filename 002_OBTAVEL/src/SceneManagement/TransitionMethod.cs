@@ -1,0 +1,10 @@
+namespace OBTAVEL.SceneManagement
+{
+    [System.Serializable]
+    public enum TransitionMethod : int
+    {
+        Default,
+        Tween,
+        None
+    }
+}

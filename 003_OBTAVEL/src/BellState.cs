@@ -1,0 +1,10 @@
+/// <summary>
+/// Stages of a bell's lifecycle; unset fields read as Empty.
+/// </summary>
+public enum BellState
+{
+    Empty,
+    Initialized,
+    Process,
+    Alarm,
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+using NewPool;
+
+public class BonusSpawn : MonoBehaviour
+{
+    public static float lastBonusSpawnTime;
+    Pool bonusBoxesPool;
+
+    float bonusSpawnDelay = 15;
+
+    void Start()
+    {
+        bonusBoxesPool = PoolManager.GetPoolByName("bonusBoxes");
+
+        lastBonusSpawnTime = -50;
+    }
+
+    public void OnTriggerEnter2D(Collider2D coll)
+    {
+        if (coll.tag == "RightBorder")
+        {
+            if (Time.timeSinceLevelLoad - lastBonusSpawnTime > bonusSpawnDelay)
+            {
+                lastBonusSpawnTime = Time.timeSinceLevelLoad;
+                GameObject bonusBox = bonusBoxesPool.GetPooledObject(transform.position, true);
+                bonusBox.transform.parent = ObjectsMover.instance.transform;
+            }
+        }
+        else if (coll.tag == "LeftBorder")
+        {
+            GameManager.gm.RemoveSpawn(gameObject);
+        }
+    }
+
+    public void OnTriggerExit2D(Collider2D coll)
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Drag status of an object: Empty, being dragged, or Installed.
+/// </summary>
+public enum DraggableObjectState
+{
+    Empty,
+    Drag,
+    Installed
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Which character a dress item suits: Hippo, George, or everyone.
+/// </summary>
+public enum DressItemAppointment
+{
+    ForHippo,
+    ForGeorge,
+    ForAll,
+}

@@ -1,0 +1,24 @@
+/*
+ * Reads a loaded native ad by asset key (template id, text, image bytes, asset names) and reports
+ * clicks and impressions.
+ */
+using System.Collections.Generic;
+
+namespace GoogleMobileAds.Common
+{
+
+    public interface ICustomNativeTemplateClient
+    {
+        string GetTemplateId();
+
+        byte[] GetImageByteArray(string key);
+
+        List<string> GetAvailableAssetNames();
+
+        string GetText(string key);
+
+        void PerformClick(string assetName);
+
+        void RecordImpression();
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Facing direction; Right is the zero default.
+/// </summary>
+public enum LookAt
+{
+    Right,
+    Left
+}

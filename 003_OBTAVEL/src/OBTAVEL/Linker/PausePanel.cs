@@ -1,0 +1,8 @@
+namespace OBTAVEL.Linker {
+
+	using UnityEngine;
+	using OBTAVEL;
+
+	public class PausePanel : OBTAVEL.PausePanel { }
+
+}

@@ -1,0 +1,7 @@
+namespace OBTAVEL.Linker {
+	using UnityEngine;
+	using OBTAVEL;
+
+	public class ServiceFade : OBTAVEL.ServiceFade {}
+
+}

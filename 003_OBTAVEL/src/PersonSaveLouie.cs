@@ -1,0 +1,6 @@
+using OBTAVEL;
+
+public class PersonSaveLouie : PersonBase
+{
+
+}
