@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	// Starts the game in a fresh data folder and keeps what it prints.
+	public abstract class GameTest : IDisposable
+	{
+		protected readonly List<string> output = new List<string>();
+		readonly string data = Path.Combine(Path.GetTempPath(), "obtavel-test-" + Guid.NewGuid().ToString("N"));
+
+		protected void Start(string first_scene = null)
+		{
+			EngineHost.Output = output.Add;
+			Host.Game.Start(data, first_scene);
+		}
+
+		protected bool Printed(string text) => output.Exists(line => line.Contains(text));
+
+		public void Dispose()
+		{
+			try { Directory.Delete(data, true); } catch (IOException) { }
+		}
+	}
+}
