@@ -26,6 +26,8 @@ namespace Host
 			EngineHost.Reset(data_path);
 			foreach (var part in new[] { "001_OBTAVELAssetBundles", "002_OBTAVEL", "003_OBTAVEL" })
 				EngineHost.AddResourcesFolder(Path.Combine(Root, part, "Resources"));
+			foreach (var name in new[] { "OBTAVEL", "OBTAVELAssetBundles", "Assembly-CSharp", "DOTween", "Spine", "Plugins" })
+				AppDomain.CurrentDomain.Load(name);
 			SceneBuilders.Register(first_scene);
 			EngineHost.CallRuntimeInitializeMethods(RuntimeInitializeLoadType.BeforeSceneLoad);
 			SceneManager.LoadScene(OBTAVEL.SceneManagement.SceneLoaderBase.zero_scene);
