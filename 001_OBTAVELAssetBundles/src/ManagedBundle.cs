@@ -3,7 +3,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Collections;
-using Languages;
+using static Languages;
 
 namespace OBTAVEL.AssetBundles {
 

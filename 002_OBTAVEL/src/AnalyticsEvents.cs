@@ -15,6 +15,8 @@ namespace OBTAVEL
         DownloadFromServer = 11,
         Notification = 12,
 
-        VersionApplication = 13
+        VersionApplication = 13,
+        FileDownload = 14,
+        FB_FMVSE_UPDATE_APP = 15
     }
 }

@@ -8,6 +8,8 @@ namespace OBTAVEL {
 		void Show(bool param);
 	}
 
+    public interface IExternalLink : IExternalLinkView, IExternalLinkBuilder { }
+
     public interface IExternalLinkBuilder
     {
         void CreateLink();

@@ -1,4 +1,3 @@
-#if UNITY_EDITOR
 using System;
 using UnityEngine;
 namespace OBTAVEL
@@ -62,4 +61,3 @@ namespace OBTAVEL
         }
     }
 }
-#endif

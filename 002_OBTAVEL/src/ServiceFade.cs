@@ -81,7 +81,7 @@ public abstract class ServiceFade : AgentObject<ServiceFade>
 		return default( T );
 	}
 
-	public static void FadeScreen( float target_alpha, float duration, Action callback )
+	public static void FadeScreen( float target_alpha, float duration, Action callback = null )
 	{
 		FadeScreen( target_alpha, duration, callback, Color.clear );
 	}

@@ -4,12 +4,13 @@ namespace OBTAVEL
 {
     [Serializable]
     public enum TextFormat : byte {
-		none = 0,
+		None = 0,
 		JsonSingleRoot = 1,
 		XmlSingleRoot = 2,
 		Obsolete = 3,
 		JsonSeveralRoot = 4,
-		XmlSeveralRoot = 5
+		XmlSeveralRoot = 5,
+		Unknown = 255
 	}
 
 }

@@ -5,6 +5,8 @@ namespace OBTAVEL {
   using UnityEngine;
 
   public static class Utils {
+    public const int int16_max_value = short.MaxValue;
+
     public static float GetAspectDelta(float min_aspect = 1.3333334f, float max_aspect = 1.7777778f) {
       float __aspect1 = Mathf.Min(min_aspect, max_aspect);
       float __aspect2 = Mathf.Max(min_aspect, max_aspect);

@@ -72,7 +72,7 @@ namespace OBTAVEL
                 return agent;
             }
         }
-        public static WarningPanel Show(string message, bool layer_above_fade)
+        public static WarningPanel Show(string message, bool layer_above_fade = true)
         {
             return Show(layer_above_fade).SetMessage(message);
         }
@@ -242,7 +242,7 @@ namespace OBTAVEL
 
         protected Action click_on_fade;
 
-        public WarningPanel OnFadeClick(Action on_fade_click, bool close_on_click)
+        public WarningPanel OnFadeClick(Action on_fade_click, bool close_on_click = true)
         {
             // Hide is taken out and added again so that it stays last. Example: (a, true) gives
             // [a, Hide], then (b, true) gives [a, b, Hide].

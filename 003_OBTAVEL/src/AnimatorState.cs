@@ -101,5 +101,9 @@ public enum AnimatorState
     rub_talk_idel,
     Idle_map,
     map_talk,
+    liss,
+    smile,
+    dance1,
+    dance2,
     None
 }

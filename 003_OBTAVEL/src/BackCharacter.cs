@@ -17,7 +17,7 @@ public class BackCharacter : Character
 	private void Awake()
 	{
 		characterAnimationController = transform.GetChild(0).GetComponent<SkeletonAnimation>();
-        characterAnimationController.Initialize(separateSlotStructures: true);
+        characterAnimationController.Initialize(overwrite: true);
 	}
 
     void Start()

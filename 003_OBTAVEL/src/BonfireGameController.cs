@@ -152,7 +152,7 @@ public class BonfireGameController : GameControllerBase
 
         // Tap mode listens for _papa's tap-count event and every other mode for its swipe event;
         // both lead to TouchPapa.
-        if (interactibleMode == InteractiveType.Tap)
+        if (interactibleMode == InteractibleMode.Easy)
             _papa.OnTapsCountReached += TouchPapa;
         else
             _papa.OnSwipeSuccess += TouchPapa;
@@ -175,7 +175,7 @@ public class BonfireGameController : GameControllerBase
     private void SecondHint()
     {
         var hippo_talker = GetPerson(PersonType.Hippo).GetPersonTalker();
-        var phraseSetToUse = interactibleMode == InteractiveType.Tap ?
+        var phraseSetToUse = interactibleMode == InteractibleMode.Easy ?
             hippo_easy_hint_phrases_set : hippo_hard_hint_phrases_set;
         var phraseSetController = new PhraseSetController(phraseSetToUse, AnimatorState.Idle,
                 AnimatorState.idle_talk, true);

@@ -10,7 +10,7 @@ public class BonusSpawn : MonoBehaviour
 
     void Start()
     {
-        bonusBoxesPool = PoolManager.GetPoolByName("bonusBoxes");
+        bonusBoxesPool = NewPool.PoolManager.GetPoolByName("bonusBoxes");
 
         lastBonusSpawnTime = -50;
     }

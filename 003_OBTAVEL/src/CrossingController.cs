@@ -52,7 +52,7 @@ public class CrossingController : GameControllerBase
     private void InitEvents()
     {
         _hintPeriod.OnPeriondEnd += FirstHint;
-        if (interactibleMode == Mode.Easy) _tree.OnTapsCountReached += TouchTree;
+        if (interactibleMode == InteractibleMode.Easy) _tree.OnTapsCountReached += TouchTree;
         else _tree.OnSwipeSuccess += TouchTree;
         _tree.SetInteractible(false);
     }
@@ -76,7 +76,7 @@ public class CrossingController : GameControllerBase
     private void FirstHint()
     {
         PersonSpineTalker hippo_talker = GetPerson(PersonType.Hippo).GetPersonTalker();
-        PhraseSetController controller = new PhraseSetController(interactibleMode == Mode.Easy ? hippo_easy_hint_phrases_set : hippo_hard_hint_phrases_set);
+        PhraseSetController controller = new PhraseSetController(interactibleMode == InteractibleMode.Easy ? hippo_easy_hint_phrases_set : hippo_hard_hint_phrases_set);
 
         hippo_talker.TalkPhrases(controller);
     }

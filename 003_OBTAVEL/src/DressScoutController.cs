@@ -176,7 +176,7 @@ public class DressScoutController : GameControllerBase
         var hippo = _dressPersons.First(person => person.type == PersonType.Hippo);
         var phraseTalker = hippo.GetPersonTalker();
 
-        var phrases = (interactibleMode == InteractibleMode.Fast) ? hippo_easy_hint_phrases_set : hippo_hard_hint_phrases_set;
+        var phrases = (interactibleMode == InteractibleMode.Easy) ? hippo_easy_hint_phrases_set : hippo_hard_hint_phrases_set;
         var phraseSet = new PhraseSetController(phrases, AnimatorState.Idle, AnimatorState.idle_talk, true);
 
         phraseTalker.TalkPhrases(phraseSet, null);

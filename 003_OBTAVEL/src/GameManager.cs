@@ -103,7 +103,7 @@ public class GameManager : GameControllerBase
         currentCharactersNumbers = 0;
         currentScore = 0;
         isLevelComplete = false;
-        if (GameProperties.interactibleMode == GameProperties.onboardingMode.Interactable)
+        if (GameProperties.interactibleMode == InteractibleMode.Easy)
         {
             timeBeforeNewCharacterCreated = 4;
         }

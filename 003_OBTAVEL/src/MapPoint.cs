@@ -41,7 +41,7 @@ public class MapPoint : MonoBehaviour {
 
             case MapPointState.Current: {
                 TweenAppearance();
-                DelayedCallHandler.DelayedCall(_button.onClick.Invoke, _autoLoadingTime, false);
+                DelayedCallHandler.DelayedCall(() => _button.onClick.Invoke(), _autoLoadingTime, false);
                 _button.interactable = true;
                 break;
             }

@@ -59,7 +59,7 @@ public class PersonTimeToSleep : PersonBase
 
     public void Resent()
     {
-        string sex = gender == GameGender.MALE ? "m" : "f";
+        string sex = gender == GameGender.Boy ? "m" : "f";
         List<PhraseSet> phrases = new List<PhraseSet>
         {
              new PhraseSet("k" + sex + "-" + Random.Range(1, 5), 0f)

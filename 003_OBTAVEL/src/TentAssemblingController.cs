@@ -76,7 +76,7 @@ public class TentAssemblingController : GameControllerBase {
 
     private void Hint() {
         PersonBase hippo = GetPerson(PersonType.Hippo);
-        if(hippo.GetPersonState() != PersonState.TalkingThroughCameras) { return; }
+        if(hippo.GetPersonState() != AnimatorState.Idle) { return; }
         PersonSpineTalker talker = hippo.GetPersonTalker();
         talker.TalkPhrases(new PhraseSetController(hippo_second_phrases_set, AnimatorState.Idle, AnimatorState.idle_talk, true), null, true);
     }

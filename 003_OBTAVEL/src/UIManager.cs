@@ -116,7 +116,7 @@ public class UIManager : MonoBehaviour
             // Click mode reloads automatically. In other modes the player must press the button,
             // which starts blinking through Highlight on the first child of altAmmoPanel's first
             // child.
-            if (GameProperties.interactibleMode == GameProperties.InteractibleMode.Click)
+            if (GameProperties.interactibleMode == InteractibleMode.Easy)
             {
                 AltReloadButton();
             }
@@ -185,7 +185,7 @@ public class UIManager : MonoBehaviour
         go.GetComponent<FloatingText>().Initialize(text, characterType);
     }
 
-    public void CreateFloatingText(string text, Vector3 worldPositionOfText, bool slow = false)
+    public void CreateFloatingText(string text, Vector3 worldPositionOfText = default, bool slow = false)
     {
         GameObject go = floatTextPool.GetPooledObject();
         go.SetActive(true);

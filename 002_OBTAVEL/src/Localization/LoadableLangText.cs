@@ -115,6 +115,10 @@ namespace OBTAVEL.Localization {
 			return successfully;
 		}
 
+		static string WWWURL(string url) {
+			return url.Replace(" ", "%20");
+		}
+
 		public static string GetCachePath(string url) {
 			string cache_dir = Application.temporaryCachePath + cacheFolder;
 			if (Directory.Exists(cache_dir) == false) {

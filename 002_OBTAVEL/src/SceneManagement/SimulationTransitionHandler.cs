@@ -26,8 +26,7 @@ namespace OBTAVEL.SceneManagement
 		private void ScreenGotObscured()
 		{
 			ScreenObscured();
-			if (need_show_ads) {
-				ManagerGoogle.ShowInterstitial();
+			if (need_show_ads && ManagerGoogle.ShowInterstitial()) {
 				return;
 			}
 			ContinueSwitchSceneAfterAd();

@@ -5,6 +5,7 @@ namespace OBTAVEL.SceneManagement
     {
         Default,
         Tween,
-        None
+        None,
+        SYNC_UNLOAD = Default
     }
 }

@@ -43,7 +43,7 @@ namespace OBTAVEL
         private float last_interstitial_request;
         private float request_interval = 10f;
         
-        protected ADS.AdPosition ad_pos = ADS.AdPosition.BottomCentered;
+        protected ADS.AdPosition ad_pos = ADS.AdPosition.Bottom_Centered;
         protected ADS.AdSize ad_size;
         
         protected AdmobAd.BannerAdType banner_type = AdmobAd.BannerAdType.Universal_Banner_320x50;
@@ -201,17 +201,17 @@ namespace OBTAVEL
         /// </summary>
         protected AdmobAd.BannerAdType ConvertAdSize (ADS.AdSize size) {
             switch (size) {
-                case ADS.AdSize.IAB_fullsize_banner_468x60:
+                case var _ when size == ADS.AdSize.IAB_fullsize_banner_468x60:
                     return AdmobAd.BannerAdType.Tablets_IAB_Banner_468x60;
-                case ADS.AdSize.IAB_leaderboard_728x90:
+                case var _ when size == ADS.AdSize.IAB_leaderboard_728x90:
                     return AdmobAd.BannerAdType.Tablets_IAB_LeaderBoard_728x90;
-                case ADS.AdSize.IAB_medium_rectangle_300x250:
+                case var _ when size == ADS.AdSize.IAB_medium_rectangle_300x250:
                     return AdmobAd.BannerAdType.Tablets_IAB_MRect_300x250;
-                case ADS.AdSize.IAB_SkyScraper_160x600:
+                case var _ when size == ADS.AdSize.IAB_SkyScraper_160x600:
                     return AdmobAd.BannerAdType.Tablets_IAB_SkyScraper_160x600;
-                case ADS.AdSize.Standard_banner_320x50:
+                case var _ when size == ADS.AdSize.Standard_banner_320x50:
                     return AdmobAd.BannerAdType.Universal_Banner_320x50;
-                case ADS.AdSize.Smart_banner:
+                case var _ when size == ADS.AdSize.Smart_banner:
                     return AdmobAd.BannerAdType.Universal_SmartBanner;
                 default:
                     return AdmobAd.BannerAdType.Universal_Banner_320x50;

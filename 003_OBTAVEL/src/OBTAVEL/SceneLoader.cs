@@ -96,7 +96,7 @@ namespace OBTAVEL
 		/// <param name="pos"></param>
 		public static void OverrideBannerSettings(
 			bool? visible = null,
-			AdPosition pos = AdPosition.Bottom,
+			AdPosition pos = AdPosition.Undefined,
 			AdSize size = null
 		)
 		{
@@ -114,7 +114,7 @@ namespace OBTAVEL
 		/// <param name="pos"></param>
 		public static void OverrideNativeSettings(
 			bool? visible = null,
-			AdPosition pos = AdPosition.Bottom,
+			AdPosition pos = AdPosition.Undefined,
 			AdSize size = null
 		)
 		{

@@ -62,7 +62,7 @@ namespace UnityEngine
 
 		public static void CallRuntimeInitializeMethods(RuntimeInitializeLoadType type)
 		{
-			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic))
+			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && a.GetReferencedAssemblies().Any(r => r.Name == "UnityEngine")))
 			{
 				Type[] types;
 				try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }

@@ -25,7 +25,8 @@ namespace UnityEngine.Networking
 
 	internal static class WebIO
 	{
-		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
+		// No proxy and no redirects, so nothing is sent past this machine.
+		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false, AllowAutoRedirect = false }) { Timeout = TimeSpan.FromSeconds(30) };
 
 		internal static Task<WebResponse> Send(string method, string url, CancellationToken cancel)
 		{
@@ -33,7 +34,8 @@ namespace UnityEngine.Networking
 			if (!Uri.TryCreate(url, UriKind.Absolute, out var uri)) return Task.FromResult(WebResponse.Fail("Cannot resolve destination host"));
 			if (uri.IsFile) return Task.FromResult(File.Exists(uri.LocalPath) ? new WebResponse { code = 200, data = File.ReadAllBytes(uri.LocalPath) } : WebResponse.Fail("Cannot connect to destination host"));
 			string host = uri.Host.ToLowerInvariant();
-			if ((uri.Scheme != "http" && uri.Scheme != "https") || (host != "localhost" && host != "127.0.0.1" && host != "[::1]"))
+			if ((uri.Scheme != "http" && uri.Scheme != "https") || (host != "localhost" && host != "127.0.0.1" && host != "[::1]")
+				|| Application.internetReachability == NetworkReachability.NotReachable)
 				return Task.FromResult(WebResponse.Fail("Cannot resolve destination host"));
 			return Task.Run(async () =>
 			{

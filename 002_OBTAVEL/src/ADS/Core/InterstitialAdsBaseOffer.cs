@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using OBTAVEL;
+using OBTAVEL.SceneManagement;
 
 namespace OBTAVEL.ADS.Core
 {
@@ -24,9 +25,8 @@ namespace OBTAVEL.ADS.Core
                 {
                     OnShow(current_scene);
                     OnShowDialog(current_scene, target_scene);
+                    return OfferReply.ShowWithAds;
                 }
-                
-                return OfferReply.ShowWithAds;
             }
 
             return OfferReply.Skipped;
@@ -37,7 +37,7 @@ namespace OBTAVEL.ADS.Core
         public virtual bool CanBeShown(string current_scene)
         {
             var set = ScenesList();
-            return set == null || !set.Contains(current_scene);
+            return set == null || !set.Contains(current_scene) && !(set.Contains(SceneLoaderBase.none_scene) && SceneLoaderBase.IsSceneActive(SceneLoaderBase.none_scene));
         }
 
         public virtual bool IsShowHomeAds(string current_scene)

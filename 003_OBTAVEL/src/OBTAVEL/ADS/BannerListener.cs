@@ -73,44 +73,44 @@ namespace OBTAVEL.ADS
         private Vector2 GetAnchor(AdPosition ad_position)
         {
             // Maps the position to screen fractions, 0 for left or bottom and 1 for right or top,
-            // so BOTTOM_RIGHT gives (1, 0). A position not listed keeps (0, 0), the bottom-left
+            // so Bottom_Right gives (1, 0). A position not listed keeps (0, 0), the bottom-left
             // corner.
             Vector2 res = Vector2.zero;
             switch (ad_position)
             {
-                case AdPosition.BOTTOM_CENTER:
+                case AdPosition.Bottom_Centered:
                     res.y = 0;
                     res.x = 0.5f; 
                     break;
-                case AdPosition.TOP_CENTER:
+                case AdPosition.Top_Centered:
                     res.y = 1;
                     res.x = 0.5f; 
                     break;
-                case AdPosition.BOTTOM_LEFT:
+                case AdPosition.Bottom_Left:
                     res.y = 0;
                     res.x = 0; 
                     break;
-                case AdPosition.BOTTOM_RIGHT:
+                case AdPosition.Bottom_Right:
                     res.y = 0;
                     res.x = 1; 
                     break;
-                case AdPosition.TOP_LEFT:
+                case AdPosition.Top_Left:
                     res.y = 1;
                     res.x = 0; 
                     break;
-                case AdPosition.TOP_RIGHT:
+                case AdPosition.Top_Right:
                     res.y = 1;
                     res.x = 1; 
                     break;
-                case AdPosition.CENTER:
+                case AdPosition.Middle_Centered:
                     res.y = 0.5f;
                     res.x = 0.5f; 
                     break;
-                case AdPosition.CENTER_LEFT:
+                case AdPosition.Middle_Left:
                     res.y = 0.5f;
                     res.x = 0; 
                     break;
-                case AdPosition.CENTER_RIGHT:
+                case AdPosition.Middle_Right:
                     res.y = 0.5f;
                     res.x = 1; 
                     break;

@@ -1,0 +1,5 @@
+namespace OBTAVEL {
+  using UnityEngine;
+
+  public abstract class Alignment : MonoBehaviour {}
+}

@@ -1,0 +1,5 @@
+namespace OBTAVEL.Linker {
+
+	public class AssetBundlesSettingsData : OBTAVEL.AssetBundles.BundlesSettingsData { }
+
+}
