@@ -245,30 +245,32 @@ namespace UnityEngine
 			foreach (var rb in Runtime.comps.OfType<Rigidbody2D>().ToArray()) if (!rb.destroyed && rb.simulated && rb.gameObject.activeInHierarchy) rb.Step(dt);
 			var joints = Runtime.comps.OfType<AnchoredJoint2D>().Where(j => !j.destroyed && j.enabled && j.gameObject.activeInHierarchy).ToArray();
 			for (int k = 0; k < 4; k++) foreach (var j in joints) j.Solve(dt);
-			var cols = All(AllLayers, true).Select(c => (c, rb: c.attachedRigidbody, g: new Geo(c))).ToArray();
-			var now = new HashSet<(Collider2D, Collider2D)>();
+			var cols = Runtime.comps.OfType<Collider2D>().Where(c => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy)
+				.Select(c => (c, rb: c.attachedRigidbody)).Where(x => x.rb == null || x.rb.simulated).Select(x => (x.c, x.rb, g: new Geo(x.c))).ToArray();
+			var now = new Dictionary<(Collider2D, Collider2D), (Rigidbody2D, Rigidbody2D)>();
 			for (int i = 0; i < cols.Length; i++)
 				for (int j = i + 1; j < cols.Length; j++)
 				{
 					var (a, ra, ga) = cols[i]; var (b, rb, gb) = cols[j];
-					if ((a.isTrigger || b.isTrigger) && (ra != null || rb != null) && !ReferenceEquals(ra, rb) && Overlaps(ga, gb)) now.Add((a, b));
+					if ((a.isTrigger || b.isTrigger) && (ra != null || rb != null) && !ReferenceEquals(ra, rb) && Overlaps(ga, gb)) now[(a, b)] = (ra, rb);
 				}
-			foreach (var p in touching.ToArray()) if (!now.Contains(p)) Message(p, "OnTriggerExit2D");
-			foreach (var p in now) Message(p, touching.Contains(p) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
+			foreach (var p in touching.ToArray()) if (!now.ContainsKey(p)) Message(p, (p.Item1.attachedRigidbody, p.Item2.attachedRigidbody), "OnTriggerExit2D");
+			foreach (var p in now) Message(p.Key, p.Value, touching.Contains(p.Key) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
 			touching.Clear();
-			touching.UnionWith(now);
+			touching.UnionWith(now.Keys);
 		}
-		static void Message((Collider2D a, Collider2D b) p, string name)
+		static void Message((Collider2D a, Collider2D b) p, (Rigidbody2D a, Rigidbody2D b) rb, string name)
 		{
-			Send(p.a, p.b, name);
-			Send(p.b, p.a, name);
+			Send(p.a, rb.a, p.b, name);
+			Send(p.b, rb.b, p.a, name);
 		}
-		static void Send(Collider2D self, Collider2D other, string name)
+		// To the collider's object and to its body's object, disabled behaviours too, as the engine does.
+		static void Send(Collider2D self, Rigidbody2D rb, Collider2D other, string name)
 		{
 			if (self.destroyed) return;
-			var rb = self.attachedRigidbody;
-			foreach (var go in rb != null && rb.gameObject != self.gameObject ? new[] { self.gameObject, rb.gameObject } : new[] { self.gameObject })
-				foreach (var mb in go.GetComponents<MonoBehaviour>()) Runtime.Send(mb, name, other, true);
+			Send(self.gameObject, other, name);
+			if (rb != null && !rb.destroyed && rb.gameObject != self.gameObject) Send(rb.gameObject, other, name);
 		}
+		static void Send(GameObject go, Collider2D other, string name) { foreach (var c in go.comps.ToArray()) if (c is MonoBehaviour && !c.destroyed) Runtime.Send(c, name, other, true); }
 	}
 }
