@@ -23,16 +23,23 @@ namespace Host
 		// Starts the game as a player does; first_scene replaces the settings' first scene.
 		public static void Start(string data_path, string first_scene = null)
 		{
-			EngineHost.Reset(data_path);
-			foreach (var part in new[] { "001_OBTAVELAssetBundles", "002_OBTAVEL", "003_OBTAVEL" })
-				EngineHost.AddResourcesFolder(Path.Combine(Root, part, "Resources"));
-			foreach (var name in new[] { "OBTAVEL", "OBTAVELAssetBundles", "Assembly-CSharp", "DOTween", "Spine", "Plugins" })
-				AppDomain.CurrentDomain.Load(name);
+			Load(data_path);
 			SceneBuilders.Register(first_scene);
 			EngineHost.CallRuntimeInitializeMethods(RuntimeInitializeLoadType.BeforeSceneLoad);
 			SceneManager.LoadScene(OBTAVEL.SceneManagement.SceneLoaderBase.zero_scene);
 			EngineHost.Frame();
 			EngineHost.CallRuntimeInitializeMethods(RuntimeInitializeLoadType.AfterSceneLoad);
+		}
+
+		// A fresh engine whose scripts' static fields start anew, as at the program's start.
+		public static void Load(string data_path)
+		{
+			EngineHost.Reset(data_path);
+			foreach (var part in new[] { "001_OBTAVELAssetBundles", "002_OBTAVEL", "003_OBTAVEL" })
+				EngineHost.AddResourcesFolder(Path.Combine(Root, part, "Resources"));
+			foreach (var name in new[] { "OBTAVEL", "OBTAVELAssetBundles", "Assembly-CSharp", "DOTween", "Spine", "Plugins" })
+				AppDomain.CurrentDomain.Load(name);
+			EngineHost.ReloadScripts("OBTAVEL", "OBTAVELAssetBundles", "Assembly-CSharp");
 		}
 
 		public static string SceneName => SceneManager.GetActiveScene().name;
@@ -49,18 +56,7 @@ namespace Host
 
 		public static void Wait(float seconds) => EngineHost.Run(seconds);
 
-		public static bool Tap(string path)
-		{
-			var go = Find(path);
-			if (go == null)
-				return false;
-			var at = EngineHost.ScreenPositionOf(go);
-			EngineHost.PointerDown(at);
-			EngineHost.Frame();
-			EngineHost.PointerUp();
-			EngineHost.Frame();
-			return true;
-		}
+		public static bool Tap(string path) => Hold(path, 0f);
 
 		public static bool Hold(string path, float seconds)
 		{
@@ -68,6 +64,7 @@ namespace Host
 			if (go == null)
 				return false;
 			EngineHost.PointerDown(EngineHost.ScreenPositionOf(go));
+			EngineHost.Frame();
 			EngineHost.Run(seconds);
 			EngineHost.PointerUp();
 			EngineHost.Frame();
@@ -119,8 +116,9 @@ namespace Host
 			if (text != null && !string.IsNullOrEmpty(text.text))
 				sb.Append(" \"").Append(text.text).Append('"');
 			var skeleton = t.GetComponent<Spine.Unity.SkeletonAnimation>();
-			if (skeleton != null && skeleton.AnimationName != null)
-				sb.Append(" [").Append(skeleton.AnimationName).Append(']');
+			var animation = skeleton != null ? skeleton.AnimationName : EngineHost.AnimationOf(t.gameObject);
+			if (animation != null)
+				sb.Append(" [").Append(animation).Append(']');
 			sb.AppendLine();
 			foreach (Transform child in t)
 				Describe(child, depth + 1, sb);

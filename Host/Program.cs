@@ -19,7 +19,7 @@ namespace Host
 				if (words.Length == 0)
 					continue;
 				try {
-					if (!Run(words))
+					if (!Run(words) || EngineHost.QuitRequested)
 						break;
 				}
 				catch (Exception ex) {

@@ -23,6 +23,7 @@ namespace OBTAVEL.AssetBundles
             AwakeStatic.Done(typeof(BundlesManager));
             if (EditorOBTAVELSettings.AllowedAssetBundles())
                 MainManifest.GetManifest(PrepareLoaders);
+            LocalizationManager.Initialize(EditorOBTAVELSettings.AllowedAssetBundles() ? new LocalizationBundles() : new Localization.LocalizationResources());
         }
 
         static BundlesManager()

@@ -63,7 +63,7 @@ namespace OBTAVEL.AssetBundles {
 					} else {
 						var last_idx = name.LastIndexOf('/');
 						if (last_idx >= 0){
-							return name.Remove(0, last_idx);
+							return name.Remove(0, last_idx + 1);
 						}
 					}
 					return name;

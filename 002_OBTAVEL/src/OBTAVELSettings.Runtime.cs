@@ -53,6 +53,10 @@ namespace OBTAVEL
 		public string android_analytics_id = string.Empty;
 		public bool analytics_manager_debug;
 
+		[Header("Version check")]
+		public string version_url = string.Empty;
+		public uint version_code = 1;
+
 		[Header("Other")]
 		public string click_btn_sound = "click";
 		public KeyCode resized_capture_hotkey = KeyCode.None;

@@ -198,13 +198,14 @@ public class MushroomsGameController : GameControllerBase
             first_mushroom.TouchAnimation();
             george_animator.SwitchAnimation(AnimatorState.Idle, true);
             george.SetCurrentMushroom(first_mushroom);            
+            george.SetInteractible(_progressIndicator.gameObject.activeSelf);
         });
     }
 
     private void MiniGameActivate()
     {
         PersonBase george = GetPerson(PersonType.George);
-        george.SetInteractible(true);
+        george.SetInteractible(((PersonMushrooms)george).GetCurrentMushroom() != null);
         _progressIndicator.Activate(_mushrooms.Count - 1);
     }
 

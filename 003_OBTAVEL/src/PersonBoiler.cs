@@ -37,6 +37,7 @@ public class PersonBoiler : PersonBase
 
     public void ChangePosition(TweenCallback OnPositionChange, bool isInteractible = true)
     {
+        _wasCached = false;
         _currentThrowPoint = _throwPoints.GetRandomElement();
         var position = _currentThrowPoint.transform.position;
         transform.position = position;

@@ -76,10 +76,12 @@ public class PersonSpineTalker : MonoBehaviour
         action();
     }
 
+    // Back from talking only out of the talk pose: a clip the scene set meanwhile plays on to its own end.
     private void Animate(AnimatorState state)
     {
         var animator = GetComponent<PersonSpineAnimator>();
-        if (_set.animate && animator != null && animator.animatorState != state)
+        if (_set.animate && animator != null && animator.animatorState != state
+            && (state == _set.talkState || animator.animatorState == _set.talkState))
             animator.SwitchAnimation(state, true);
     }
 }

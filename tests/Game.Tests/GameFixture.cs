@@ -14,6 +14,9 @@ namespace Game.Tests
 		protected readonly List<string> output = new List<string>();
 		readonly string data = Path.Combine(Path.GetTempPath(), "obtavel-test-" + Guid.NewGuid().ToString("N"));
 
+		// The scripts' statics are kept as they stand before any test touches them.
+		protected GameTest() => Host.Game.Load(data);
+
 		protected void Start(string first_scene = null)
 		{
 			EngineHost.Output = output.Add;

@@ -11,6 +11,7 @@ namespace OBTAVEL.Localization {
 
 	[Serializable]
 	public class LocalizationText {
+		[XmlIgnore]
 		public Languages.Language loaded_lang { get; internal set; }
 
 		public string this[string key, string defVal = ""] {

@@ -81,7 +81,7 @@ namespace OBTAVEL.SceneManagement {
 		public readonly LoadSceneMode scene_load_mode;
 
 		internal TransitionHandlerMain(float duration, TransitionMethod transition_type, LoadSceneMode scene_load_mode) : base(duration) {
-			if(transition_type == TransitionMethod.None)
+			if(transition_type == TransitionMethod.Default)
         transition_type = OBTAVELSettings.settings.transition_method;
 			this.transition_type = transition_type;
 			this.scene_load_mode = scene_load_mode;

@@ -62,6 +62,7 @@ namespace UnityEngine
 				var s = File.ReadAllText(file).Trim();
 				return new AudioClip(name, s.Length == 0 ? 1f : float.Parse(s, CultureInfo.InvariantCulture));
 			}
+			if (ext == ".json" && type.IsAbstract && typeof(ScriptableObject).IsAssignableFrom(type)) type = ConcreteOf(type);
 			if (ext == ".json" && typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(ScriptableObject))
 			{
 				var so = (ScriptableObject)Runtime.Create(type, null);
@@ -75,6 +76,12 @@ namespace UnityEngine
 			if (textExts.Contains(ext) && type.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(File.ReadAllBytes(file)) { name = name };
 			return null;
 		}
+
+		// An asset file names its own class; a plain JSON file loaded as an abstract class is its one concrete subclass.
+		static Type ConcreteOf(Type type) => AppDomain.CurrentDomain.GetAssemblies()
+			.Where(a => a == type.Assembly || !a.IsDynamic && a.GetReferencedAssemblies().Any(r => r.Name == type.Assembly.GetName().Name))
+			.SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+			.FirstOrDefault(t => !t.IsAbstract && type.IsAssignableFrom(t)) ?? type;
 
 		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
 		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();

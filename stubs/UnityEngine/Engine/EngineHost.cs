@@ -54,6 +54,38 @@ namespace UnityEngine
 			OnReset?.Invoke();
 		}
 
+		// As the engine's domain reload does on entering play, the scripts' static fields start anew: their first
+		// values are kept at the first call and put back at every later one (readonly collections are emptied).
+		static List<(FieldInfo field, object value)> firstStatics;
+
+		public static void ReloadScripts(params string[] assemblies)
+		{
+			if (firstStatics != null)
+			{
+				foreach (var (f, v) in firstStatics)
+					if (!f.IsInitOnly) f.SetValue(null, CopyOf(v));
+					else f.FieldType.GetMethod("Clear", Type.EmptyTypes)?.Invoke(f.GetValue(null), null);
+				return;
+			}
+			firstStatics = new List<(FieldInfo, object)>();
+			var types = AppDomain.CurrentDomain.GetAssemblies().Where(a => assemblies.Contains(a.GetName().Name))
+				.SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters).ToList();
+			foreach (var t in types)
+				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+			foreach (var t in types)
+				foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral) firstStatics.Add((f, CopyOf(f.GetValue(null))));
+		}
+
+		static object CopyOf(object v)
+		{
+			if (v == null || v is string || v is Object || v is Delegate || v.GetType().IsValueType) return v;
+			if (v is Array a) return a.Clone();
+			if (v is System.Collections.IEnumerable)
+				try { return Activator.CreateInstance(v.GetType(), v); } catch (MissingMethodException) { }
+			return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+		}
+
 		public static void AddResourcesFolder(string dir) => Resources.folders.Add(dir);
 		public static void RegisterPrefab(string resourcesPath, Func<GameObject> build) => Resources.makers[resourcesPath] = build;
 		public static void RegisterResource(string path, Func<Object> make) => Resources.makers[path] = make;

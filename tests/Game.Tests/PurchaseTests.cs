@@ -1,0 +1,55 @@
+using OBTAVEL;
+using OBTAVEL.IAP;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class PurchaseTests : GameTest
+	{
+		[Fact]
+		public void Pairing_offers_no_ads_and_a_refused_purchase_goes_on_to_Crossing()
+		{
+			Offers.Reset();
+			Start("Pairing");
+			Host.Game.Wait(2f);
+			SceneLoader.SwitchToScene(Scenes.Crossing);
+			Host.Game.Wait(2f);
+			Assert.Equal("PurchaseMeNew", Host.Game.SceneName);
+			Assert.True(Host.Game.Tap("Buy"));
+			Host.Game.Wait(2f);
+			Assert.True(Printed("[purchase] asked com.example.scoutcamp.noads: not paid"), string.Join("\n", output));
+			Assert.Equal("Crossing", Host.Game.SceneName);
+			Assert.False(BillingManager.IsProductPurchased(Products.SKU_ADMOB));
+			Assert.True(ManagerGoogle.IsAdmobEnabled());
+		}
+
+		// Paid (only a test can make the store say so): stored, ads off in this run and the next, no more offers or ads.
+		[Fact]
+		public void Paid_remove_ads_is_kept_and_silences_ads_and_offers()
+		{
+			Offers.Reset();
+			Start();
+			Host.Game.Wait(3f);
+			UnityPurchasing.TestPaid = true;
+			try {
+				Assert.True(Host.Game.Tap("RemoveAds"));
+				Host.Game.Wait(1f);
+			}
+			finally {
+				UnityPurchasing.TestPaid = false;
+			}
+			Assert.True(Printed("[purchase] asked com.example.scoutcamp.noads: paid"), string.Join("\n", output));
+			Assert.Null(Host.Game.Find("RemoveAds"));
+			Assert.False(ManagerGoogle.IsAdmobEnabled());
+			Offers.Reset();
+			Start("Pairing");
+			Host.Game.Wait(2f);
+			Assert.True(BillingManager.IsProductPurchased(Products.SKU_ADMOB));
+			SceneLoader.SwitchToScene(Scenes.Crossing);
+			Host.Game.Wait(2f);
+			Assert.Equal("Crossing", Host.Game.SceneName);
+			Assert.False(Printed("[ad]"), string.Join("\n", output));
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using OBTAVEL;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class RateMeTests : GameTest
+	{
+		bool ShowsDialogAfterBerriesShooter()
+		{
+			SceneLoader.SwitchToScene(Scenes.MushroomsEntry);
+			Host.Game.Wait(2f);
+			return Host.Game.SceneName == "RateMeScene";
+		}
+
+		// A close is counted and leads on; the offer comes again after its interval, and the fifth star opens the store.
+		[Fact]
+		public void BerriesShooter_asks_for_stars_and_the_fifth_opens_the_store()
+		{
+			Offers.Reset();
+			Start("BerriesShooter");
+			Host.Game.Wait(2f);
+			Assert.True(ShowsDialogAfterBerriesShooter(), string.Join("\n", output));
+			Assert.Contains("five stars", Host.Game.Tree("RateMeText"));
+			Assert.True(Printed("[voice] rateme_English"));
+			Assert.True(Host.Game.Tap("Close"));
+			Host.Game.Wait(2f);
+			Assert.Equal("MushroomsEntry", Host.Game.SceneName);
+			Assert.Equal(1, PlayerPrefs.GetInt("RateMeModule:closed"));
+			Assert.False(Printed("[url]"));
+			SceneLoader.SwitchToScene(Scenes.BerriesShooter);
+			Host.Game.Wait(60f);
+			Assert.True(ShowsDialogAfterBerriesShooter(), string.Join("\n", output));
+			Assert.True(Host.Game.Tap("Star5"));
+			Host.Game.Wait(2f);
+			Assert.True(Printed("[url] market://details?id="), string.Join("\n", output));
+			Assert.Equal("MushroomsEntry", Host.Game.SceneName);
+			Assert.Equal(1, PlayerPrefs.GetInt("RateMeModule:positive"));
+		}
+	}
+}
