@@ -11,6 +11,8 @@ namespace Host
 		public static int Main(string[] args)
 		{
 			string data = Environment.GetEnvironmentVariable("OBTAVEL_DATA") ?? Path.Combine(Game.Root, "data");
+			if (Environment.GetEnvironmentVariable("OBTAVEL_NETWORK") == "none")
+				EngineHost.Reachability = NetworkReachability.NotReachable;
 			Game.Start(data, args.Length > 0 ? args[0] : null);
 			Game.Wait(3f);
 			string line;

@@ -57,8 +57,7 @@ namespace Host
 		}
 
 		// The tap blocker over the banner, in the scenes with a banner and nothing to tap at the bottom.
+		[Scene("Intermediate")][Scene("Intermediate2")]
 		static void BannerCollider() => Child("BannerCollider", null, typeof(BoxCollider2D), typeof(BannerPannelCollider));
-		[Scene("Intermediate")] static void IntermediateBanner() => BannerCollider();
-		[Scene("Intermediate2")] static void Intermediate2Banner() => BannerCollider();
 	}
 }

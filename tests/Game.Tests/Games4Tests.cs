@@ -9,25 +9,20 @@ namespace Game.Tests
 		[Fact]
 		public void TimeToSleep_in_hard_mode_a_kid_dropped_away_returns_and_all_in_the_tent_end_it()
 		{
+			Start("TimeToSleep");
 			GameProperties.interactibleMode = InteractibleMode.Hard;
-			try {
-				Start("TimeToSleep");
-				Wait(12f);
-				Drag("Toni", new Vector3(-5f, 2f));
-				Wait(1f);
-				Assert.True(Find("Toni") != null, string.Join("\n", output) + Tree());
-				// The kids wander and may overlap: a press takes the topmost one.
-				for (int i = 0; i < 8; i++)
-					foreach (var kid in new[] { "Louie", "Archie", "Toni", "Mark" })
-						Drag(kid, new Vector3(5.5f, 1f));
-				Assert.Null(Find("Toni"));
-				Wait(8f);
-				Assert.Equal("TimeToSleep2", SceneName);
-				Assert.True(Printed("[voice] hp-91") && !Printed("[exception]"), string.Join("\n", output));
-			}
-			finally {
-				GameProperties.interactibleMode = InteractibleMode.Easy;
-			}
+			Wait(12f);
+			Drag("Toni", new Vector3(-5f, 2f));
+			Wait(1f);
+			Assert.NotNull(Find("Toni"));
+			// The kids wander and may overlap: a press takes the topmost one.
+			for (int i = 0; i < 8; i++)
+				foreach (var kid in new[] { "Louie", "Archie", "Toni", "Mark" })
+					Drag(kid, new Vector3(5.5f, 1f));
+			Assert.Null(Find("Toni"));
+			Wait(8f);
+			Assert.Equal("TimeToSleep2", SceneName);
+			Assert.True(Printed("[voice] hp-91") && !Printed("[exception]"), string.Join("\n", output));
 		}
 
 		[Fact]
@@ -48,6 +43,71 @@ namespace Game.Tests
 			Wait(8f);
 			Assert.Equal("Intermediate2", SceneName);
 			Assert.True(Printed("[voice] hp-96") && !Printed("[exception]"), string.Join("\n", output));
+		}
+
+		[Fact]
+		public void RavineGame_father_tapped_step_by_step_crosses_builds_the_bridge_and_all_cross()
+		{
+			Start("RavineGame");
+			Wait(8f);
+			Tap("Leonard");
+			Assert.False(Printed("[sound] step_short"));
+			Wait(20f);
+			for (int i = 0; i < 3; i++) {
+				Tap("Leonard");
+				Wait(2f);
+			}
+			Assert.True(Printed("[sound] papa_scared"), string.Join("\n", output));
+			Wait(30f);
+			Assert.Equal("SaveLouie", SceneName);
+			Assert.True(Printed("[voice] hp-106") && !Printed("[exception]"), string.Join("\n", output));
+		}
+
+		[Fact]
+		public void SaveLouie_backpack_opened_rope_picked_after_a_wrong_item_and_pulls_get_Louie_out()
+		{
+			Start("SaveLouie");
+			Wait(25f);
+			Tap("Backpack");
+			Tap("Backpack");
+			Wait(3f);
+			Tap("Knife");
+			Wait(1f);
+			Assert.True(Printed("[voice] hp-111"), string.Join("\n", output));
+			Assert.False(Printed("[voice] hp-113"));
+			Tap("Rope");
+			Wait(20f);
+			for (int i = 0; i < 10 && SceneName == "SaveLouie"; i++) {
+				Tap("InteractivePlace");
+				Wait(1.7f);
+			}
+			Wait(8f);
+			Assert.Equal("FlagInForest", SceneName);
+			Assert.True(Printed("[sound] pull_rope") && Printed("[voice] hp-117") && !Printed("[exception]"), string.Join("\n", output));
+		}
+
+		[Fact]
+		public void FlagInForest_dots_connected_in_turn_flag_raised_and_every_kid_tied_end_it()
+		{
+			Start("FlagInForest");
+			Wait(50f);
+			// A dot not yet shown takes no tap.
+			Tap("Dot2");
+			Assert.NotNull(Find("Dot2"));
+			foreach (var dot in new[] { "Dot1", "Dot2", "Dot3" }) {
+				Tap(dot);
+				Wait(0.7f);
+			}
+			Wait(8f);
+			Assert.True(Drag("Banner", new Vector3(4.5f, 3.5f)), string.Join("\n", output));
+			Assert.NotNull(Find("TowerTopBanner"));
+			Wait(12f);
+			foreach (var kid in new[] { "Louie", "Archie", "Toni", "Mark" })
+				Tap(kid);
+			Assert.Equal("bandan", Find("Mark").GetComponent<Spine.Unity.SkeletonAnimation>().skeleton.FindSlot("bandan").Attachment?.Name);
+			Wait(12f);
+			Assert.Equal("Final", SceneName);
+			Assert.True(Printed("[voice] hp-127") && !Printed("[exception]"), string.Join("\n", output));
 		}
 	}
 }

@@ -10,7 +10,6 @@ namespace Game.Tests
 		[Fact]
 		public void Pairing_offers_no_ads_and_a_refused_purchase_goes_on_to_Crossing()
 		{
-			Offers.Reset();
 			Start("Pairing");
 			Host.Game.Wait(2f);
 			SceneLoader.SwitchToScene(Scenes.Crossing);
@@ -28,7 +27,6 @@ namespace Game.Tests
 		[Fact]
 		public void Paid_remove_ads_is_kept_and_silences_ads_and_offers()
 		{
-			Offers.Reset();
 			Start();
 			Host.Game.Wait(3f);
 			UnityPurchasing.TestPaid = true;
@@ -42,7 +40,6 @@ namespace Game.Tests
 			Assert.True(Printed("[purchase] asked com.example.scoutcamp.noads: paid"), string.Join("\n", output));
 			Assert.Null(Host.Game.Find("RemoveAds"));
 			Assert.False(ManagerGoogle.IsAdmobEnabled());
-			Offers.Reset();
 			Start("Pairing");
 			Host.Game.Wait(2f);
 			Assert.True(BillingManager.IsProductPurchased(Products.SKU_ADMOB));

@@ -17,7 +17,6 @@ namespace Game.Tests
 		[Fact]
 		public void BerriesShooter_asks_for_stars_and_the_fifth_opens_the_store()
 		{
-			Offers.Reset();
 			Start("BerriesShooter");
 			Host.Game.Wait(2f);
 			Assert.True(ShowsDialogAfterBerriesShooter(), string.Join("\n", output));

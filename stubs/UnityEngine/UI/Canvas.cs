@@ -151,7 +151,8 @@ namespace UnityEngine.UI
 		{
 			var c = ScreenCorners(rectTransform);
 			world = (c[0] + c[2]) / 2f;
-			return Physics2D.InPoly(c.Select(p => (Vector2)p).ToArray(), screen);
+			// A rect scaled to nothing is hit nowhere.
+			return c[0] != c[2] && Physics2D.InPoly(c.Select(p => (Vector2)p).ToArray(), screen);
 		}
 	}
 
