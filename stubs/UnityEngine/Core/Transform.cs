@@ -42,7 +42,9 @@ namespace UnityEngine
 		}
 
 		public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
-		public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
+		public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = Unit(value); }
+		// Set rotations are made unit length, as the engine does; a zero one is the identity.
+		static Quaternion Unit(Quaternion q) { float n = Mathf.Sqrt(Quaternion.Dot(q, q)); return n < 1e-6f ? Quaternion.identity : new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n); }
 		public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
 		public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
 		public Vector3 position
@@ -53,7 +55,7 @@ namespace UnityEngine
 		public Quaternion rotation
 		{
 			get => m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation;
-			set => m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
+			set => m_LocalRotation = Unit(m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value);
 		}
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
