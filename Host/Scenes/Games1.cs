@@ -9,9 +9,6 @@ namespace Host
 {
 	public static partial class SceneBuilders
 	{
-		static List<PersonBase> Persons1(params (PersonType type, float x)[] who) =>
-			who.Select(w => (PersonBase)Person<PersonBase>(w.type.ToString(), new Vector3(w.x, -2f), w.type)).ToList();
-
 		[Scene("Intro")]
 		static void Intro()
 		{
@@ -34,7 +31,7 @@ namespace Host
 		{
 			Camera2D();
 			var game = Controller<Intermediate2Controller>(Scenes.Intermediate2);
-			Set(game, "_persons", Persons1((PersonType.Hippo, -4f), (PersonType.George, -2.5f), (PersonType.Leonard, 0f), (PersonType.Josie, 1.5f)));
+			Set(game, "_persons", Family<PersonBase>((PersonType.Hippo, -4f), (PersonType.George, -2.5f), (PersonType.Leonard, 0f), (PersonType.Josie, 1.5f)));
 		}
 
 		[Scene("Final")]
@@ -185,12 +182,6 @@ namespace Host
 		static void WakeUpMark()
 		{
 			var game = WakeUp<WUMarkGC>(Scenes.WakeUpMark, PersonType.Mark, new Vector3(2f, -2f), InteractiblePlace.Bed, new Vector3(2f, -2f), 5, false);
-			PeriodController Period(string name, float period)
-			{
-				var controller = Child(name, null).AddComponent<PeriodController>();
-				Set(controller, "_period", period);
-				return controller;
-			}
 			Set(game, "_periodSoundHint", Period("SoundHintPeriod", 8f));
 			Set(game, "_periodBar", Period("BarPeriod", 1f));
 			var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
@@ -207,7 +198,7 @@ namespace Host
 		{
 			Camera2D();
 			var game = Controller<IntermediateController>(Scenes.Intermediate);
-			var persons = Persons1((PersonType.Hippo, 0f), (PersonType.George, -4.5f), (PersonType.Leonard, -6f), (PersonType.Josie, -7.5f));
+			var persons = Family<PersonBase>((PersonType.Hippo, 0f), (PersonType.George, -4.5f), (PersonType.Leonard, -6f), (PersonType.Josie, -7.5f));
 			var target = Child("Target", null).transform;
 			target.position = new Vector3(7f, -2f);
 			Set(game, "_target", target);

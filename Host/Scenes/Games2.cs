@@ -9,13 +9,6 @@ namespace Host
 {
 	static class Games2
 	{
-		public static PeriodController Period(string name, float period)
-		{
-			var p = SceneBuilders.Child(name, null).AddComponent<PeriodController>();
-			SceneBuilders.Set(p, "_period", period);
-			return p;
-		}
-
 		// The family stands at the left, the kids in a row beside them; TParent for Leonard and Josie, TOther for the rest.
 		public static List<PersonBase> Family<TParent, TOther>()
 			where TParent : PersonBase where TOther : PersonBase
@@ -57,8 +50,8 @@ namespace Host
 			target.position = new Vector3(OBTAVEL.GetScreen.left + 3f, -2f);
 			Set(ball, "_shootTarget", target);
 			Set(game, "_ball", ball);
-			Set(game, "_hintPeriod", Games2.Period("HintPeriod", 10f));
-			Set(game, "_randomPersonActionPeriod", Games2.Period("RandomActionPeriod", 5f));
+			Set(game, "_hintPeriod", Period("HintPeriod", 10f));
+			Set(game, "_randomPersonActionPeriod", Period("RandomActionPeriod", 5f));
 			Set(game, "_persons", Games2.Family<PersonBase, PersonBase>());
 		}
 
@@ -85,7 +78,7 @@ namespace Host
 			}
 			Set(game, "_persons", persons);
 			Set(game, "_facesOnPanel", faces);
-			Set(game, "_hintPeriod", Games2.Period("HintPeriod", 10f));
+			Set(game, "_hintPeriod", Period("HintPeriod", 10f));
 			Games2.Sorter(game.gameObject, persons.Take(3));
 		}
 
@@ -104,8 +97,8 @@ namespace Host
 			var end = Child("TargetInEnd", null).transform;
 			end.position = new Vector3(GetScreen.right + 3f, -2f);
 			Set(game, "_targetInEnd", end);
-			Set(game, "_hintPeriod", Games2.Period("HintPeriod", 10f));
-			Set(game, "_randomPersonActionPeriod", Games2.Period("RandomActionPeriod", 5f));
+			Set(game, "_hintPeriod", Period("HintPeriod", 10f));
+			Set(game, "_randomPersonActionPeriod", Period("RandomActionPeriod", 5f));
 			Set(game, "_persons", persons);
 			Games2.Sorter(game.gameObject, persons);
 		}
@@ -143,7 +136,7 @@ namespace Host
 			Set(game, "_preCrossingPoint", Point("PreCrossingPoint", -2f, -1.8f));
 			Set(game, "_treePath", new List<Transform> { Point("TreePath0", -1f, -1.5f), Point("TreePath1", 3f, -1.5f) });
 			Set(game, "_stones", new List<Transform> { Point("TreeEnd", 3f, -1.5f), Point("Stone1", 4.3f, -2.3f), Point("Stone2", 5.6f, -1.9f) });
-			Set(game, "_hintPeriod", Games2.Period("HintPeriod", 10f));
+			Set(game, "_hintPeriod", Period("HintPeriod", 10f));
 			Set(game, "_persons", persons);
 			Games2.Sorter(game.gameObject, persons);
 		}

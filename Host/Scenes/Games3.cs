@@ -15,9 +15,6 @@ namespace Host
 
 	public static partial class SceneBuilders
 	{
-		static List<T> Family<T>(params (PersonType type, float x)[] who) where T : PersonBase =>
-			who.Select(w => Person<T>(w.type.ToString(), new Vector3(w.x, -2f), w.type)).ToList();
-
 		// The controller's SpineSorter, bound as its Awake would have found it.
 		static void Sorter(GameControllerBase controller, IEnumerable<Component> objects) =>
 			controller.Bind("_sorter", controller.gameObject.AddComponent<SpineSorter>().Bind("_sortStep", 10)
@@ -56,7 +53,6 @@ namespace Host
 			return point;
 		}
 
-		static PeriodController Period(string name, float period) => new GameObject(name).AddComponent<PeriodController>().Bind("_period", period);
 
 		[Scene("MushroomsEntry")]
 		static void MushroomsEntry()
@@ -118,17 +114,6 @@ namespace Host
 			controller.Bind("_hintPeriod", Period("HintPeriod", 8f)).Bind("_progressIndicator", ProgressBar())
 				.Bind("_tent", tent.AddComponent<Tent>().Bind("_tentPieces", pieces)).Bind("_smoke", new GameObject("Smoke").AddComponent<ParticleSystem>())
 				.Bind("_tapCountForComplete", 20).Bind("_persons", persons);
-		}
-
-		// A controller built asleep, to be bound and then woken (SetActive), for an Awake that reads its fields.
-		static T AsleepController<T>(Scenes scene, params System.Type[] before) where T : GameControllerBase
-		{
-			var go = new GameObject("GameController", before);
-			go.SetActive(false);
-			var controller = go.AddComponent<T>();
-			controller.nextScene = game_order[System.Array.IndexOf(game_order, scene) + 1];
-			controller.isConserved = true;
-			return controller;
 		}
 
 		[Prefab("Games3/Brushwood")]
