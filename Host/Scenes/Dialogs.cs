@@ -13,7 +13,7 @@ namespace Host
 	public static partial class SceneBuilders
 	{
 		// A UI element of the given size at a point of its parent (canvas units from the parent's centre).
-		static GameObject UI(string name, Transform parent, float x, float y, float w, float h, params Type[] components)
+		internal static GameObject UI(string name, Transform parent, float x, float y, float w, float h, params Type[] components)
 		{
 			var go = Child(name, parent, components.Prepend(typeof(RectTransform)).ToArray());
 			var rt = (RectTransform)go.transform;

@@ -24,15 +24,7 @@ namespace Host
 
 		// A UI element at a place on its parent, with the given components (a clickable one gets an Image first).
 		public static GameObject UI(string name, Transform parent, Vector2 at, Vector2 size, params Type[] components)
-		{
-			var go = SceneBuilders.Child(name, parent, typeof(RectTransform));
-			var rt = (RectTransform)go.transform;
-			rt.sizeDelta = size;
-			rt.anchoredPosition = at;
-			foreach (var c in components)
-				go.AddComponent(c);
-			return go;
-		}
+			=> SceneBuilders.UI(name, parent, at.x, at.y, size.x, size.y, components);
 
 		public static T UIButton<T>(string name, Transform parent, Vector2 at, Vector2 size) where T : Component
 			=> UI(name, parent, at, size, typeof(Image), typeof(Button), typeof(T)).GetComponent<T>();
