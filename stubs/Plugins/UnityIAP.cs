@@ -1,5 +1,5 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): the store knows the products it is given and answers every purchase
-// as not paid, unless a test sets UnityPurchasing.TestPaid; restore finds nothing.
+// as not paid; restore finds nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,9 +84,6 @@ namespace UnityEngine.Purchasing
 
 	public static class UnityPurchasing
 	{
-		// Tests alone set this: true makes the store answer a purchase as paid (ProcessPurchase) instead of failed.
-		public static bool TestPaid;
-
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
 			var store = new Store(listener, builder.definitions.Select(d => new Product(d)).ToArray());
@@ -102,13 +99,8 @@ namespace UnityEngine.Purchasing
 
 			public void InitiatePurchase(Product product)
 			{
-				bool paid = TestPaid;
-				EngineHost.Print("[purchase] asked " + product.definition.id + (paid ? ": paid" : ": not paid"));
-				PluginRunner.Later(0f, () =>
-				{
-					if (paid) listener.ProcessPurchase(new PurchaseEventArgs(product));
-					else listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-				});
+				EngineHost.Print("[purchase] asked " + product.definition.id + ": not paid");
+				PluginRunner.Later(0f, () => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
 			}
 
 			public void RestoreTransactions(Action<bool> callback)

@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using OBTAVEL;
 using OBTAVEL.IAP;
 using UnityEngine.Purchasing;
@@ -23,21 +25,28 @@ namespace Game.Tests
 			Assert.True(ManagerGoogle.IsAdmobEnabled());
 		}
 
-		// Paid (only a test can make the store say so): stored, ads off in this run and the next, no more offers or ads.
+		// The store stand-in answers every purchase unpaid; here the game's own store listener is handed the paid purchase,
+		// as a store that took the payment would.
+		static void Pay(string sku)
+		{
+			const BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Static;
+			var listener = (IStoreListener)typeof(BillingManagerBase).GetField("iap_provider", hidden).GetValue(null);
+			var store = (IStoreController)typeof(UnityIAPProvider).GetField("m_StoreController", hidden).GetValue(null);
+			var purchase = Activator.CreateInstance(typeof(PurchaseEventArgs), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { store.products.WithID(sku) }, null);
+			listener.ProcessPurchase((PurchaseEventArgs)purchase);
+		}
+
+		// Paid: stored, ads off in this run and the next, no more offers or ads.
 		[Fact]
 		public void Paid_remove_ads_is_kept_and_silences_ads_and_offers()
 		{
 			Start();
 			Host.Game.Wait(3f);
-			UnityPurchasing.TestPaid = true;
-			try {
-				Assert.True(Host.Game.Tap("RemoveAds"));
-				Host.Game.Wait(1f);
-			}
-			finally {
-				UnityPurchasing.TestPaid = false;
-			}
-			Assert.True(Printed("[purchase] asked com.example.scoutcamp.noads: paid"), string.Join("\n", output));
+			Assert.True(Host.Game.Tap("RemoveAds"));
+			Host.Game.Wait(1f);
+			Assert.True(Printed("[purchase] asked com.example.scoutcamp.noads: not paid"), string.Join("\n", output));
+			Pay("com.example.scoutcamp.noads");
+			Host.Game.Wait(1f);
 			Assert.Null(Host.Game.Find("RemoveAds"));
 			Assert.False(ManagerGoogle.IsAdmobEnabled());
 			Start("Pairing");

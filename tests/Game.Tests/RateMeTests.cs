@@ -13,7 +13,8 @@ namespace Game.Tests
 			return Host.Game.SceneName == "RateMeScene";
 		}
 
-		// A close is counted and leads on; the offer comes again after its interval, and the fifth star opens the store.
+		// A close is counted and leads on; the offer comes again after its interval, and the fifth star opens the store
+		// once, though Rate is tapped before its delay ends.
 		[Fact]
 		public void BerriesShooter_asks_for_stars_and_the_fifth_opens_the_store()
 		{
@@ -31,8 +32,9 @@ namespace Game.Tests
 			Host.Game.Wait(60f);
 			Assert.True(ShowsDialogAfterBerriesShooter(), string.Join("\n", output));
 			Assert.True(Host.Game.Tap("Star5"));
+			Assert.True(Host.Game.Tap("Rate"));
 			Host.Game.Wait(2f);
-			Assert.True(Printed("[url] market://details?id="), string.Join("\n", output));
+			Assert.Single(output.FindAll(line => line.Contains("[url] market://details?id=")));
 			Assert.Equal("MushroomsEntry", Host.Game.SceneName);
 			Assert.Equal(1, PlayerPrefs.GetInt("RateMeModule:positive"));
 		}

@@ -453,6 +453,7 @@ namespace RateMePlugin
         /// </summary>
 		private static void OnRateClicked()
 		{
+			CoroutineHandler.Stop(d_rate);
 			if (positive) 
 			{
 				// One positive answer makes IsValidEvaluation false for good, while negative
