@@ -54,7 +54,7 @@ namespace OBTAVEL.Audio {
 
     public static AudioHandler Play(AudioClip clip) { return new AudioHandler(clip); }
 
-    public static AudioHandler Play(string name) { return new AudioHandler(FindClip(name)); }
+    public static AudioHandler Play(string name) { return new AudioHandler(LocalizationManager.GetSound(name)); }
 
     public static PlayingSound PlayMusic(string name, float volume = 1f, bool loop = true) {
       return Play(name).Group(AudioGroupSettings.MUSIC).Volume(volume).Loop(loop).Start();
@@ -79,14 +79,6 @@ namespace OBTAVEL.Audio {
     public static void MuteAllStreams(bool mute) {
       for(int i = 0; i < group_settings.Length; i++)
         GetGroup(i).Mute(mute);
-    }
-
-    static AudioClip FindClip(string name) {
-      AudioClip clip;
-      var storage = LocalizationManager.storage;
-      if(storage != null && (storage.TryGetSoundLang(name, out clip) || storage.TryGetSoundNonLang(name, out clip)))
-        return clip;
-      return AudioClip.Create(name, 44100, 1, 44100, false);
     }
 
     internal static PlayingSound Start(AudioHandler handler, PlayingSound sound) {

@@ -49,7 +49,6 @@ namespace UnityEngine
 					var o = FromFile(f, type);
 					if (o != null) return o;
 				}
-				if (type == typeof(AudioClip) && Directory.Exists(Path.GetDirectoryName(full))) return new AudioClip(Path.GetFileName(full), 1f);
 			}
 			return null;
 		}
