@@ -25,9 +25,11 @@ namespace Game.Tests
 
 		protected bool Printed(string text) => output.Exists(line => line.Contains(text));
 
+		// Every sound and voice a test's run asks for has its clip in the player's language or in no language.
 		public void Dispose()
 		{
 			try { Directory.Delete(data, true); } catch (IOException) { }
+			Assert.False(Printed("not found") || Printed("no clip to play"), string.Join("\n", output));
 		}
 	}
 }
