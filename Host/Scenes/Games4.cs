@@ -108,8 +108,8 @@ namespace Host
 			return fader.GetComponent<UIFader>();
 		}
 
-		// Louie is in the pit (x 1); the others come from the left. The rope: node 0 at Louie, four links that the
-		// pulls take away, four tail nodes that come out behind the family.
+		// Louie is in the pit (x 1); the others come from the left. The rope, its nodes kinematic: node 0 at Louie, four
+		// links that the pulls take away, four tail nodes that come out behind the family.
 		[Scene("SaveLouie")]
 		static void SaveLouie()
 		{
@@ -124,6 +124,7 @@ namespace Host
 			for (int i = 0; i < 9; i++) {
 				var node = Child("Node" + i, rope.transform, typeof(Rigidbody2D));
 				node.transform.position = new Vector3(1f + (i < 5 ? i * 0.8f : 4f + (i - 4) * 0.5f), i < 5 ? -3.6f + i * 0.6f : -1f);
+				node.GetComponent<Rigidbody2D>().isKinematic = true;
 				if (i < 8)
 					node.AddComponent<HingeJoint2D>();
 				var logic = node.AddComponent<RopeNode>();

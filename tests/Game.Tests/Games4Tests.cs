@@ -77,10 +77,12 @@ namespace Game.Tests
 			Assert.False(Printed("[voice] hp-113"));
 			Tap("Rope");
 			Wait(20f);
-			for (int i = 0; i < 10 && SceneName == "SaveLouie"; i++) {
+			for (int i = 0; i < 10 && !Printed("[voice] hp-117"); i++) {
 				Tap("InteractivePlace");
 				Wait(1.7f);
 			}
+			// Out of the pit, on screen beside it.
+			Assert.True(Vector3.Distance(Find("Louie").transform.position, new Vector3(2f, -2f)) < 0.1f, Tree("Louie"));
 			Wait(8f);
 			Assert.Equal("FlagInForest", SceneName);
 			Assert.True(Printed("[sound] pull_rope") && Printed("[voice] hp-117") && !Printed("[exception]"), string.Join("\n", output));
