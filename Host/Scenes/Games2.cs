@@ -68,7 +68,8 @@ namespace Host
 				int i = type - PersonType.Louie;
 				var kid = Person<PersonTiesDistribution2>(type.ToString(), new Vector3(GetScreen.left - 1f, -1.2f), type);
 				var path = Child("Path" + type, null);
-				Child("Point", path.transform).transform.position = new Vector3(-3.5f + 1.5f * i, -3.2f);
+				// The kids' row stands below the collider of Leonard, who whistles at (1.6, -1.9).
+				Child("Point", path.transform).transform.position = new Vector3(-3.5f + 1.5f * i, -3.6f);
 				Set(kid, "_pathParent", path.transform);
 				persons.Add(kid);
 				var face = Child("Face" + type, canvas.transform, typeof(RectTransform), typeof(UnityEngine.UI.Image)).AddComponent<FaceOnPanel>();
@@ -89,9 +90,10 @@ namespace Host
 			var game = Controller<PairingController>(Scenes.Pairing);
 			var persons = Games2.Family<PersonBase, PersonPairing>();
 			int i = 0;
+			// A pair's column stands in a gap between the kids' places, clear of the colliders of those still waiting.
 			foreach (var person in persons.OfType<PersonPairing>()) {
 				var point = Child("Target" + person.type, null).transform;
-				point.position = new Vector3(1f + 1.4f * (i / 2), -1.4f - 1.4f * (i++ % 2));
+				point.position = new Vector3(0.85f + 1.7f * (i / 2), -1.4f - 1.4f * (i++ % 2));
 				Set(person, "_targetPoint", point);
 			}
 			var end = Child("TargetInEnd", null).transform;

@@ -30,9 +30,12 @@ namespace Game.Tests
 		{
 			Start("TiesDistibution2");
 			Wait(12f);
-			for (int i = 0; i < 4; i++) {
+			for (int i = 1; i <= 4; i++) {
 				Tap("Leonard");
 				Wait(12f);
+				// A tap where Mark stands in the row is not a tap on Papa.
+				Tap("PathMark/Point");
+				Assert.Equal(i, output.FindAll(l => l.Contains("[sound] whistling")).Count);
 			}
 			Wait(13f);
 			Assert.Equal("TiesDistibution2", SceneName);
@@ -48,11 +51,15 @@ namespace Game.Tests
 		{
 			Start("Pairing");
 			Wait(12f);
-			foreach (var kid in new[] { "Hippo", "George", "Louie", "Archie", "Toni", "Louie" })
+			foreach (var kid in new[] { "Hippo", "George", "Louie", "Archie", "Mark", "Louie" })
 				Tap(kid);
 			Wait(10f);
-			Assert.Equal("Pairing", SceneName);
+			// A tap on Mark in his place sends no one: Toni still waits for hers.
 			Tap("Mark");
+			Wait(1f);
+			Assert.False(Find("Toni").GetComponent<PersonPairing>().inPosition);
+			Assert.Equal("Pairing", SceneName);
+			Tap("Toni");
 			Wait(12f);
 			Assert.True(Printed("whistling") && Printed("hp-1"));
 			Assert.Contains(SceneName, new[] { "Crossing", "PurchaseMeNew" });
