@@ -42,9 +42,9 @@ namespace Host
 			Set(game.gameObject.AddComponent<CameraController>(), "_focusDuration", 2f);
 			Set(game, "_grandpa", Person<PersonBase>("Grandpa", new Vector3(-0.5f, -2.3f), PersonType.Grandpa));
 			Set(game, "_salutes", new[] { -4f, 4f }.Select(x => {
-				var salute = Child("Salute", null);
+				var salute = Particles("Salute", null);
 				salute.transform.position = new Vector3(x, 3f);
-				return salute.AddComponent<ParticleSystem>();
+				return salute;
 			}).ToList());
 		}
 

@@ -112,7 +112,7 @@ namespace Host
 			var pieces = Enumerable.Range(1, 4).Select(i => Child("Piece" + i, tent.transform).transform).ToList();
 			pieces.ForEach(p => p.gameObject.SetActive(false));
 			controller.Bind("_hintPeriod", Period("HintPeriod", 8f)).Bind("_progressIndicator", ProgressBar())
-				.Bind("_tent", tent.AddComponent<Tent>().Bind("_tentPieces", pieces)).Bind("_smoke", new GameObject("Smoke").AddComponent<ParticleSystem>())
+				.Bind("_tent", tent.AddComponent<Tent>().Bind("_tentPieces", pieces)).Bind("_smoke", Particles("Smoke", null))
 				.Bind("_tapCountForComplete", 20).Bind("_persons", persons);
 		}
 
@@ -169,7 +169,7 @@ namespace Host
 			var fire = Child("Fire", bonfire, typeof(MeshRenderer));
 			fire.GetComponent<MeshRenderer>().enabled = false;
 			controller.Bind("_level", level.GetComponent<HOLevel>()).Bind("_papa", place).Bind("_bonfireRenderer", fire.GetComponent<MeshRenderer>())
-				.Bind("_flintsSpark", Child("Sparks", bonfire, typeof(ParticleSystem)).GetComponent<ParticleSystem>())
+				.Bind("_flintsSpark", Particles("Sparks", bonfire))
 				.Bind("_leftHandPapaFlint", Hidden("LeftFlint", papa.transform)).Bind("_rightHandPapaFlint", Hidden("RightFlint", papa.transform))
 				.Bind("_mamaCauldron", Child("Cauldron", persons[3].transform)).Bind("_bonfireCauldron", Hidden("Cauldron", bonfire))
 				.Bind("_HODatabase", new List<HiddenObject> { Resources.Load<HiddenObject>("Games3/Brushwood") }).Bind("_persons", persons)
@@ -203,7 +203,7 @@ namespace Host
 			controller.Bind("_deltaPFilling", 0.1f).Bind("_deltaMFilling", -0.15f).Bind("_progressIndicator", ProgressBar())
 				.Bind("_indicatorProgressPeriod", Period("ProgressPeriod", 1.5f)).Bind("_mamaPeriod", Period("MamaPeriod", 4f))
 				.Bind("_georgePeriod", Period("GeorgePeriod", 5f)).Bind("_hintPeriod", Period("HintPeriod", 12f)).Bind("_persons", persons);
-			controller.dropInColdron = Child("Splash", null, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+			controller.dropInColdron = Particles("Splash", null);
 		}
 	}
 }

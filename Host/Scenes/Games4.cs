@@ -26,7 +26,7 @@ namespace Host
 			var tent = Skeleton("Tent", new Vector3(5.5f, 1f));
 			Sorter(game, persons.Skip(1));
 			game.Bind("_tentAnimator", tent.AddComponent<PersonSpineAnimator>()).Bind("_zoneCenter", Point("ZoneCenter", 0.5f, -2.5f))
-				.Bind("_tentTransform", tent.transform).Bind("_zzzParticle", Child("Zzz", tent.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>())
+				.Bind("_tentTransform", tent.transform).Bind("_zzzParticle", Particles("Zzz", tent.transform))
 				.Bind("_persons", persons);
 		}
 
@@ -50,7 +50,7 @@ namespace Host
 				return go.AddComponent<Leaf>().Bind("_rotateAngle", 120f).Bind("_cricket", cricket);
 			}).ToList();
 			game.Bind("_hippo", Person<PersonBase>("Hippo", new Vector3(-6f, -2f), PersonType.Hippo)).Bind("_leafs", leafs).Bind("_crickets", crickets)
-				.Bind("_zzzParticle", Child("Zzz", null, typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+				.Bind("_zzzParticle", Particles("Zzz", null));
 		}
 
 		static List<Transform> Points(string name, params (float x, float y)[] at) => at.Select((p, i) => Point(name + i, p.x, p.y)).ToList();
@@ -83,7 +83,7 @@ namespace Host
 				.Bind("_pathPointsToStick", Points("ToStick", (3.5f, -1.5f), (4f, -1f))).Bind("_pathByBridge", Points("ByBridge", (4f, -2f), (8.5f, -2f)))
 				.Bind("_targetsBeforeBridge", Points("Before", (2.5f, -2f), (1f, -2f), (-0.5f, -2.5f), (-2f, -2f)))
 				.Bind("_targetsAfterBridge", Points("After", (9.5f, -2f), (11f, -2.5f), (12.5f, -2f)))
-				.Bind("_workParticles", new List<ParticleSystem> { Child("WorkDust", null, typeof(ParticleSystem)).GetComponent<ParticleSystem>() })
+				.Bind("_workParticles", new List<ParticleSystem> { Particles("WorkDust", null) })
 				.Bind("_persons", persons);
 			game.gameObject.SetActive(true);
 		}

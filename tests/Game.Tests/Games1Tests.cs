@@ -90,6 +90,10 @@ namespace Game.Tests
 		public void Final_zooms_in_and_leaves_the_game()
 		{
 			Start("Final");
+			for (int i = 0; i < 100 && !Printed("[voice] gf-1"); i++)
+				Host.Game.Wait(0.1f);
+			// The salutes are still while Grandpa speaks; they go off after him, with their sound.
+			Assert.False(Host.Game.Find("Salute").GetComponent<ParticleSystem>().isPlaying);
 			Host.Game.Wait(3f);
 			Assert.Equal("Final", Host.Game.SceneName);
 			Host.Game.Wait(10f);

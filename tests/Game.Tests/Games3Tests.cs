@@ -38,6 +38,10 @@ namespace Game.Tests
 		public void TentAssembling_scouts_tapped_in_turn_build_the_tent_through_four_falls()
 		{
 			Start("TentAssembling");
+			Host.Game.Wait(10f);
+			// The smoke is still until the first scout works: his tap raises it with the building sound.
+			Host.Game.Tap("Hippo");
+			Assert.True(Printed("[sound] tent_building"), string.Join("\n", output));
 			TapUntilNext(0.3f, "Hippo", "Leonard", "Josie");
 			Assert.Equal("BonfireGame", Host.Game.SceneName);
 			Assert.Equal(4, output.FindAll(l => l.Contains("[sound] tent_crush")).Count);
