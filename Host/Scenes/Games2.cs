@@ -24,13 +24,6 @@ namespace Host
 			}
 			return list;
 		}
-
-		public static void Sorter(GameObject controller, IEnumerable<PersonBase> persons)
-		{
-			var sorter = controller.AddComponent<SpineSorter>();
-			SceneBuilders.Set(sorter, "_sortStep", 10);
-			SceneBuilders.Set(sorter, "_sortingObjects", persons.Select(p => p.transform).ToList());
-		}
 	}
 
 	public static partial class SceneBuilders
@@ -80,7 +73,7 @@ namespace Host
 			Set(game, "_persons", persons);
 			Set(game, "_facesOnPanel", faces);
 			Set(game, "_hintPeriod", Period("HintPeriod", 10f));
-			Games2.Sorter(game.gameObject, persons.Take(3));
+			Sorter(game, persons.Take(3));
 		}
 
 		[Scene("Pairing")]
@@ -102,7 +95,7 @@ namespace Host
 			Set(game, "_hintPeriod", Period("HintPeriod", 10f));
 			Set(game, "_randomPersonActionPeriod", Period("RandomActionPeriod", 5f));
 			Set(game, "_persons", persons);
-			Games2.Sorter(game.gameObject, persons);
+			Sorter(game, persons);
 		}
 
 		// The family and the kids on the left bank in two rows, the tree beside them, the stones across the river.
@@ -140,7 +133,7 @@ namespace Host
 			Set(game, "_stones", new List<Transform> { Point("TreeEnd", 3f, -1.5f), Point("Stone1", 4.3f, -2.3f), Point("Stone2", 5.6f, -1.9f) });
 			Set(game, "_hintPeriod", Period("HintPeriod", 10f));
 			Set(game, "_persons", persons);
-			Games2.Sorter(game.gameObject, persons);
+			Sorter(game, persons);
 		}
 
 		// Everyone comes in from the left by _moveOffset; Papa holds a berry and a cane, both hidden.

@@ -15,11 +15,6 @@ namespace Host
 
 	public static partial class SceneBuilders
 	{
-		// The controller's SpineSorter, bound as its Awake would have found it.
-		static void Sorter(GameControllerBase controller, IEnumerable<Component> objects) =>
-			controller.Bind("_sorter", controller.gameObject.AddComponent<SpineSorter>().Bind("_sortStep", 10)
-				.Bind("_sortingObjects", objects.Select(o => o.transform).ToList()));
-
 		// Sets the lengths of a skeleton's clips, adding the clips it lacks (raw Spine names).
 		static void Clips(Component c, params (string name, float length)[] clips)
 		{

@@ -69,14 +69,14 @@ namespace Host
 		static void RavineGame()
 		{
 			Camera2D();
-			var game = AsleepController<RavineGameController>(Scenes.RavineGame, typeof(CameraController), typeof(PeriodController), typeof(SpineSorter));
+			var game = AsleepController<RavineGameController>(Scenes.RavineGame, typeof(CameraController), typeof(PeriodController));
 			game.GetComponent<CameraController>().Bind("_focusDuration", 2f);
 			game.GetComponent<PeriodController>().Bind("_period", 10f);
 			var papa = Person<PersonRavine>("Leonard", new Vector3(-9f, -2f), PersonType.Leonard);
 			papa.Bind("_stepsPoints", Points("Step", (4.8f, -1f), (5.6f, -1f), (6.4f, -1f))).Bind("_crawlPathPoints", Points("Crawl", (7.2f, -1.2f), (8.2f, -1.2f)));
 			var persons = new List<PersonBase> { papa, Person<PersonBase>("Hippo", new Vector3(-10.5f, -2f), PersonType.Hippo),
 				Person<PersonBase>("George", new Vector3(-12f, -2.5f), PersonType.George), Person<PersonBase>("Josie", new Vector3(-13.5f, -2f), PersonType.Josie) };
-			game.GetComponent<SpineSorter>().Bind("_sortStep", 10).Bind("_sortingObjects", persons.Select(p => p.transform).ToList());
+			Sorter(game, persons);
 			var bridge = Child("NewBridge", null);
 			bridge.SetActive(false);
 			game.Bind("_newBridge", bridge).Bind("_backgroundLeft", Background("BackgroundLeft", -10f, 4f)).Bind("_backgroundRight", Background("BackgroundRight", 4f, 20f))
@@ -114,12 +114,12 @@ namespace Host
 		static void SaveLouie()
 		{
 			Camera2D();
-			var game = AsleepController<SaveLouieController>(Scenes.SaveLouie, typeof(CameraController), typeof(SpineSorter));
+			var game = AsleepController<SaveLouieController>(Scenes.SaveLouie, typeof(CameraController));
 			game.GetComponent<CameraController>().Bind("_focusDuration", 2f);
 			var persons = new List<PersonBase> { Person<PersonBase>("Hippo", new Vector3(-9f, -1f), PersonType.Hippo),
 				Person<PersonBase>("Leonard", new Vector3(-10.5f, -1f), PersonType.Leonard), Person<PersonBase>("George", new Vector3(-12f, -1f), PersonType.George),
 				Person<PersonBase>("Josie", new Vector3(-13.5f, -1f), PersonType.Josie), Person<PersonSaveLouie>("Louie", new Vector3(1f, -4.5f), PersonType.Louie) };
-			game.GetComponent<SpineSorter>().Bind("_sortStep", 10).Bind("_sortingObjects", persons.Select(p => p.transform).ToList());
+			Sorter(game, persons);
 			var rope = Child("RopeLine", null);
 			for (int i = 0; i < 9; i++) {
 				var node = Child("Node" + i, rope.transform, typeof(Rigidbody2D));
@@ -166,11 +166,11 @@ namespace Host
 		static void FlagInForest()
 		{
 			Camera2D();
-			var game = AsleepController<FlagInForestController>(Scenes.FlagInForest, typeof(CameraController), typeof(SpineSorter));
+			var game = AsleepController<FlagInForestController>(Scenes.FlagInForest, typeof(CameraController));
 			game.GetComponent<CameraController>().Bind("_focusDuration", 2f);
 			var persons = new[] { PersonType.George, PersonType.Hippo, PersonType.Josie, PersonType.Leonard, PersonType.Louie, PersonType.Archie, PersonType.Toni, PersonType.Mark }
 				.Select((type, i) => (PersonBase)Person<PersonBase>(type.ToString(), new Vector3(-10f - 1.5f * i, -2f), type)).ToList();
-			game.GetComponent<SpineSorter>().Bind("_sortStep", 10).Bind("_sortingObjects", persons.Select(p => p.transform).ToList());
+			Sorter(game, persons);
 			var canvas = SceneCanvas();
 			var fader = Fader(canvas);
 			var panel = UI("Panel", canvas, 0, 0, 800, 500, typeof(Image));
