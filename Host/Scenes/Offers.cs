@@ -2,9 +2,7 @@
 // Pairing, the rate-me dialog after BerriesShooter), the main menu's purchase buttons and the tap blocker over the banner.
 using OBTAVEL;
 using OBTAVEL.ADS;
-using OBTAVEL.Extensions;
 using OBTAVEL.IAP;
-using OBTAVEL.SceneManagement;
 using RateMePlugin;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,17 +11,13 @@ namespace Host
 {
 	public static partial class SceneBuilders
 	{
-		// A button that leads on to the scene the player was going to when the offer came in between.
-		static void ContinueButton<T>(string name, Transform canvas, Vector2 at) where T : SceneOfferBase
-			=> Navigation.UIButton<Button>(name, canvas, at, new Vector2(160f, 80f)).onClick.AddListener(() => SceneLoaderBase.FindOffer<T>().ReturnToSuspendedScene());
-
 		[Scene("HomeADSBox")]
 		static void HomeADSBox()
 		{
 			Camera2D();
 			var canvas = Navigation.UICanvas();
 			Navigation.UI("HouseAd", canvas, Vector2.zero, new Vector2(600f, 300f), typeof(Image), typeof(OpenURL));
-			ContinueButton<OBTAVEL.PopularNotify.HomeAdsOffer>("Close", canvas, new Vector2(540f, 280f));
+			Navigation.UIButton<OBTAVEL.PopularNotify.HomeAdsCloseButton>("Close", canvas, new Vector2(540f, 280f), new Vector2(160f, 80f));
 		}
 
 		[Scene("PurchaseMeNew")]
@@ -32,7 +26,7 @@ namespace Host
 			Camera2D();
 			var canvas = Navigation.UICanvas();
 			Navigation.UI("Buy", canvas, Vector2.zero, new Vector2(300f, 120f), typeof(Image), typeof(PurchaseButton));
-			ContinueButton<OBTAVEL.PurchaseDialogue.PurchaseOffer>("Close", canvas, new Vector2(540f, 280f));
+			Navigation.UIButton<OBTAVEL.PurchaseDialogue.PurchaseCloseButton>("Close", canvas, new Vector2(540f, 280f), new Vector2(160f, 80f));
 		}
 
 		// The dialog in scene mode: the prompt, five stars left to right (four and five are positive), rate and close.

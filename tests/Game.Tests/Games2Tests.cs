@@ -62,7 +62,11 @@ namespace Game.Tests
 			Tap("Toni");
 			Wait(12f);
 			Assert.True(Printed("whistling") && Printed("hp-1"));
-			Assert.Contains(SceneName, new[] { "Crossing", "PurchaseMeNew" });
+			// The remove-ads offer comes in between; its Close leads on to Crossing.
+			Assert.Equal("PurchaseMeNew", SceneName);
+			Tap("Close");
+			Wait(2f);
+			Assert.Equal("Crossing", SceneName);
 		}
 
 		[Fact]

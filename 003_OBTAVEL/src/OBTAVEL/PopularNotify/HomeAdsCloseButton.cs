@@ -1,0 +1,6 @@
+using OBTAVEL.SceneManagement;
+
+namespace OBTAVEL.PopularNotify {
+	public class HomeAdsCloseButton : OfferCloseButton<HomeAdsOffer> {
+	}
+}

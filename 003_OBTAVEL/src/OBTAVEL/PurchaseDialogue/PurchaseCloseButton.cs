@@ -1,0 +1,6 @@
+using OBTAVEL.SceneManagement;
+
+namespace OBTAVEL.PurchaseDialogue {
+	public class PurchaseCloseButton : OfferCloseButton<PurchaseOffer> {
+	}
+}
