@@ -24,13 +24,6 @@ namespace Host
 			}
 			return list;
 		}
-
-		public static void Sorter(GameObject controller, IEnumerable<PersonBase> persons)
-		{
-			var sorter = controller.AddComponent<SpineSorter>();
-			SceneBuilders.Set(sorter, "_sortStep", 10);
-			SceneBuilders.Set(sorter, "_sortingObjects", persons.Select(p => p.transform).ToList());
-		}
 	}
 
 	public static partial class SceneBuilders
@@ -68,7 +61,8 @@ namespace Host
 				int i = type - PersonType.Louie;
 				var kid = Person<PersonTiesDistribution2>(type.ToString(), new Vector3(GetScreen.left - 1f, -1.2f), type);
 				var path = Child("Path" + type, null);
-				Child("Point", path.transform).transform.position = new Vector3(-3.5f + 1.5f * i, -3.2f);
+				// The kids' row stands below the collider of Leonard, who whistles at (1.6, -1.9).
+				Child("Point", path.transform).transform.position = new Vector3(-3.5f + 1.5f * i, -3.6f);
 				Set(kid, "_pathParent", path.transform);
 				persons.Add(kid);
 				var face = Child("Face" + type, canvas.transform, typeof(RectTransform), typeof(UnityEngine.UI.Image)).AddComponent<FaceOnPanel>();
@@ -79,7 +73,7 @@ namespace Host
 			Set(game, "_persons", persons);
 			Set(game, "_facesOnPanel", faces);
 			Set(game, "_hintPeriod", Period("HintPeriod", 10f));
-			Games2.Sorter(game.gameObject, persons.Take(3));
+			Sorter(game, persons.Take(3));
 		}
 
 		[Scene("Pairing")]
@@ -89,9 +83,10 @@ namespace Host
 			var game = Controller<PairingController>(Scenes.Pairing);
 			var persons = Games2.Family<PersonBase, PersonPairing>();
 			int i = 0;
+			// A pair's column stands in a gap between the kids' places, clear of the colliders of those still waiting.
 			foreach (var person in persons.OfType<PersonPairing>()) {
 				var point = Child("Target" + person.type, null).transform;
-				point.position = new Vector3(1f + 1.4f * (i / 2), -1.4f - 1.4f * (i++ % 2));
+				point.position = new Vector3(0.85f + 1.7f * (i / 2), -1.4f - 1.4f * (i++ % 2));
 				Set(person, "_targetPoint", point);
 			}
 			var end = Child("TargetInEnd", null).transform;
@@ -100,7 +95,7 @@ namespace Host
 			Set(game, "_hintPeriod", Period("HintPeriod", 10f));
 			Set(game, "_randomPersonActionPeriod", Period("RandomActionPeriod", 5f));
 			Set(game, "_persons", persons);
-			Games2.Sorter(game.gameObject, persons);
+			Sorter(game, persons);
 		}
 
 		// The family and the kids on the left bank in two rows, the tree beside them, the stones across the river.
@@ -138,7 +133,7 @@ namespace Host
 			Set(game, "_stones", new List<Transform> { Point("TreeEnd", 3f, -1.5f), Point("Stone1", 4.3f, -2.3f), Point("Stone2", 5.6f, -1.9f) });
 			Set(game, "_hintPeriod", Period("HintPeriod", 10f));
 			Set(game, "_persons", persons);
-			Games2.Sorter(game.gameObject, persons);
+			Sorter(game, persons);
 		}
 
 		// Everyone comes in from the left by _moveOffset; Papa holds a berry and a cane, both hidden.

@@ -26,7 +26,7 @@ namespace Host
 			var tent = Skeleton("Tent", new Vector3(5.5f, 1f));
 			Sorter(game, persons.Skip(1));
 			game.Bind("_tentAnimator", tent.AddComponent<PersonSpineAnimator>()).Bind("_zoneCenter", Point("ZoneCenter", 0.5f, -2.5f))
-				.Bind("_tentTransform", tent.transform).Bind("_zzzParticle", Child("Zzz", tent.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>())
+				.Bind("_tentTransform", tent.transform).Bind("_zzzParticle", Particles("Zzz", tent.transform))
 				.Bind("_persons", persons);
 		}
 
@@ -50,7 +50,7 @@ namespace Host
 				return go.AddComponent<Leaf>().Bind("_rotateAngle", 120f).Bind("_cricket", cricket);
 			}).ToList();
 			game.Bind("_hippo", Person<PersonBase>("Hippo", new Vector3(-6f, -2f), PersonType.Hippo)).Bind("_leafs", leafs).Bind("_crickets", crickets)
-				.Bind("_zzzParticle", Child("Zzz", null, typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+				.Bind("_zzzParticle", Particles("Zzz", null));
 		}
 
 		static List<Transform> Points(string name, params (float x, float y)[] at) => at.Select((p, i) => Point(name + i, p.x, p.y)).ToList();
@@ -69,21 +69,21 @@ namespace Host
 		static void RavineGame()
 		{
 			Camera2D();
-			var game = AsleepController<RavineGameController>(Scenes.RavineGame, typeof(CameraController), typeof(PeriodController), typeof(SpineSorter));
+			var game = AsleepController<RavineGameController>(Scenes.RavineGame, typeof(CameraController), typeof(PeriodController));
 			game.GetComponent<CameraController>().Bind("_focusDuration", 2f);
 			game.GetComponent<PeriodController>().Bind("_period", 10f);
 			var papa = Person<PersonRavine>("Leonard", new Vector3(-9f, -2f), PersonType.Leonard);
 			papa.Bind("_stepsPoints", Points("Step", (4.8f, -1f), (5.6f, -1f), (6.4f, -1f))).Bind("_crawlPathPoints", Points("Crawl", (7.2f, -1.2f), (8.2f, -1.2f)));
 			var persons = new List<PersonBase> { papa, Person<PersonBase>("Hippo", new Vector3(-10.5f, -2f), PersonType.Hippo),
 				Person<PersonBase>("George", new Vector3(-12f, -2.5f), PersonType.George), Person<PersonBase>("Josie", new Vector3(-13.5f, -2f), PersonType.Josie) };
-			game.GetComponent<SpineSorter>().Bind("_sortStep", 10).Bind("_sortingObjects", persons.Select(p => p.transform).ToList());
+			Sorter(game, persons);
 			var bridge = Child("NewBridge", null);
 			bridge.SetActive(false);
 			game.Bind("_newBridge", bridge).Bind("_backgroundLeft", Background("BackgroundLeft", -10f, 4f)).Bind("_backgroundRight", Background("BackgroundRight", 4f, 20f))
 				.Bind("_pathPointsToStick", Points("ToStick", (3.5f, -1.5f), (4f, -1f))).Bind("_pathByBridge", Points("ByBridge", (4f, -2f), (8.5f, -2f)))
 				.Bind("_targetsBeforeBridge", Points("Before", (2.5f, -2f), (1f, -2f), (-0.5f, -2.5f), (-2f, -2f)))
 				.Bind("_targetsAfterBridge", Points("After", (9.5f, -2f), (11f, -2.5f), (12.5f, -2f)))
-				.Bind("_workParticles", new List<ParticleSystem> { Child("WorkDust", null, typeof(ParticleSystem)).GetComponent<ParticleSystem>() })
+				.Bind("_workParticles", new List<ParticleSystem> { Particles("WorkDust", null) })
 				.Bind("_persons", persons);
 			game.gameObject.SetActive(true);
 		}
@@ -108,22 +108,23 @@ namespace Host
 			return fader.GetComponent<UIFader>();
 		}
 
-		// Louie is in the pit (x 1); the others come from the left. The rope: node 0 at Louie, four links that the
-		// pulls take away, four tail nodes that come out behind the family.
+		// Louie is in the pit (x 1); the others come from the left. The rope, its nodes kinematic: node 0 at Louie, four
+		// links that the pulls take away, four tail nodes that come out behind the family.
 		[Scene("SaveLouie")]
 		static void SaveLouie()
 		{
 			Camera2D();
-			var game = AsleepController<SaveLouieController>(Scenes.SaveLouie, typeof(CameraController), typeof(SpineSorter));
+			var game = AsleepController<SaveLouieController>(Scenes.SaveLouie, typeof(CameraController));
 			game.GetComponent<CameraController>().Bind("_focusDuration", 2f);
 			var persons = new List<PersonBase> { Person<PersonBase>("Hippo", new Vector3(-9f, -1f), PersonType.Hippo),
 				Person<PersonBase>("Leonard", new Vector3(-10.5f, -1f), PersonType.Leonard), Person<PersonBase>("George", new Vector3(-12f, -1f), PersonType.George),
 				Person<PersonBase>("Josie", new Vector3(-13.5f, -1f), PersonType.Josie), Person<PersonSaveLouie>("Louie", new Vector3(1f, -4.5f), PersonType.Louie) };
-			game.GetComponent<SpineSorter>().Bind("_sortStep", 10).Bind("_sortingObjects", persons.Select(p => p.transform).ToList());
+			Sorter(game, persons);
 			var rope = Child("RopeLine", null);
 			for (int i = 0; i < 9; i++) {
 				var node = Child("Node" + i, rope.transform, typeof(Rigidbody2D));
 				node.transform.position = new Vector3(1f + (i < 5 ? i * 0.8f : 4f + (i - 4) * 0.5f), i < 5 ? -3.6f + i * 0.6f : -1f);
+				node.GetComponent<Rigidbody2D>().isKinematic = true;
 				if (i < 8)
 					node.AddComponent<HingeJoint2D>();
 				var logic = node.AddComponent<RopeNode>();
@@ -165,11 +166,11 @@ namespace Host
 		static void FlagInForest()
 		{
 			Camera2D();
-			var game = AsleepController<FlagInForestController>(Scenes.FlagInForest, typeof(CameraController), typeof(SpineSorter));
+			var game = AsleepController<FlagInForestController>(Scenes.FlagInForest, typeof(CameraController));
 			game.GetComponent<CameraController>().Bind("_focusDuration", 2f);
 			var persons = new[] { PersonType.George, PersonType.Hippo, PersonType.Josie, PersonType.Leonard, PersonType.Louie, PersonType.Archie, PersonType.Toni, PersonType.Mark }
 				.Select((type, i) => (PersonBase)Person<PersonBase>(type.ToString(), new Vector3(-10f - 1.5f * i, -2f), type)).ToList();
-			game.GetComponent<SpineSorter>().Bind("_sortStep", 10).Bind("_sortingObjects", persons.Select(p => p.transform).ToList());
+			Sorter(game, persons);
 			var canvas = SceneCanvas();
 			var fader = Fader(canvas);
 			var panel = UI("Panel", canvas, 0, 0, 800, 500, typeof(Image));
