@@ -134,6 +134,7 @@ namespace OBTAVEL.AssetBundles
             language_sounds.Clear();
             BundlesManager.GetBundle(0).Unload(true);
             loaded_lang = Languages.Language.none;
+            target_lang = Languages.Language.none;
         }
 
         public void InitNonLanguage(AssetBundle loaded_bundle)

@@ -90,6 +90,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void The_language_bundle_freed_from_memory_loads_again_when_its_language_is_asked_for()
+		{
+			using (var server = new LocalServer(MakeBundles(folder))) {
+				StartWithBundles(server.url);
+				Host.Game.Wait(3f);
+				var storage = (OBTAVEL.AssetBundles.LocalizationBundles)LocalizationManager.storage;
+				storage.LanguageBundleFreeMemory();
+				Assert.False(storage.TryGetSoundLang("hp-1", out _));
+				LocalizationManager.SetLanguage(Languages.Language.English);
+				Host.Game.Wait(1f);
+				Assert.True(Host.Game.Tap("Play"));
+				Host.Game.Wait(3f);
+				Assert.True(storage.IsLanguageReady());
+				Assert.True(storage.TryGetSoundLang("hp-1", out _));
+			}
+			Directory.Delete(folder, true);
+		}
+
+		[Fact]
 		public void Without_the_network_the_download_waits_with_a_prompt_and_goes_on_when_it_is_back()
 		{
 			using (var server = new LocalServer(MakeBundles(folder)))
