@@ -124,6 +124,7 @@ namespace OBTAVEL.AssetBundles
         {
             base.Dispose();
             OnLoadDone = null;
+            ApplicationEventAgent.OnPause -= ApplicationPauseAgent_Event;
         }
 
         public bool IsCached()
@@ -232,6 +233,7 @@ namespace OBTAVEL.AssetBundles
 
                     yield return new WaitForSeconds(3);
                 }
+                ApplicationEventAgent.OnPause -= ApplicationPauseAgent_Event;
             }
             else
             {
