@@ -14,7 +14,8 @@ namespace OBTAVEL.AssetBundles
             {
                 base.Awake();
                 langButton = GetComponent<LangButton>();
-                progress.enabled = false;
+                if (progress)
+                    progress.enabled = false;
             }
             else
                 this.enabled = false;
@@ -35,8 +36,11 @@ namespace OBTAVEL.AssetBundles
         void OnTargetChanged(Languages.Language target)
         {
             langButton.GetButtonImage().color = Color.grey;
-            progress.enabled = true;
-            progress.sprite = langButton.GetLangSprite(target);
+            if (progress)
+            {
+                progress.enabled = true;
+                progress.sprite = langButton.GetLangSprite(target);
+            }
             this.enabled = true;
         }
 
@@ -44,8 +48,11 @@ namespace OBTAVEL.AssetBundles
         {
             base.OnDone();
             langButton.GetButtonImage().color = Color.white;
-            progress.sprite = null;
-            progress.enabled = false;
+            if (progress)
+            {
+                progress.sprite = null;
+                progress.enabled = false;
+            }
         }
     }
 }
