@@ -68,8 +68,8 @@ namespace OBTAVEL {
 				Time.timeScale = pause ? 0.0f : 1.0f;
 				DebugLog("setPause " + pause + " timescale == " + (pause ? 0.0f : 1.0f));
 				if(pause) {
+					paused_tweens = DOTween.PlayingTweens();
 					DOTween.PauseAll();
-					paused_tweens = DOTween.PausedTweens();
           CoroutineHandler.Start(UpdateTimeScale());
 				} else if(paused_tweens != null) {
 					for(int i = 0; i < paused_tweens.Count; ++i)

@@ -92,6 +92,12 @@ namespace DG.Tweening
 		public static int PlayAll() { return Each(t => !t.playing, t => t.playing = true); }
 		public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false) { return Each(t => Is(t, targetOrId) && (t.playing || !alsoCheckIfIsPlaying), t => { }) > 0; }
 
+		public static List<Tween> PlayingTweens()
+		{
+			var list = tweens.FindAll(t => t.active && !t.inSequence && t.playing);
+			return list.Count > 0 ? list : null;
+		}
+
 		public static List<Tween> PausedTweens()
 		{
 			var list = tweens.FindAll(t => t.active && !t.inSequence && !t.playing);

@@ -33,6 +33,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void A_tween_paused_before_the_game_pause_stays_paused_after_resume()
+		{
+			Start("Pairing");
+			Host.Game.Wait(3f);
+			float x = 0f;
+			var held = DOTween.To(() => x, v => x = v, 1f, 1f);
+			Host.Game.Wait(0.3f);
+			held.Pause();
+			float held_at = x;
+			Assert.True(Host.Game.Tap("PauseButton"));
+			Assert.True(Host.Game.Tap("Pause/Panel/Resume"));
+			Host.Game.Wait(1.5f);
+			Assert.Equal(held_at, x);
+		}
+
+		[Fact]
 		public void Game_pauses_while_an_interstitial_shows()
 		{
 			Start("TiesDistibution2");
