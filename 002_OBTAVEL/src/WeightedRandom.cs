@@ -35,7 +35,7 @@ namespace OBTAVEL {
         }
       }
       if (_lo == _hi) {
-        if(lookups[_lo] >= needle) return _lo;
+        if(lookups[_lo] >= needle || _lo == lookups.Length - 1) return _lo;
         return _lo + 1;
       }
       return _mid; // closest to zero
