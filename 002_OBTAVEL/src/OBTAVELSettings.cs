@@ -40,7 +40,7 @@ namespace OBTAVEL
             Type type;
             try
             {
-                type = AppDomain.CurrentDomain.Load("Assembly-CSharp").GetType(typeName);
+                type = AppDomain.CurrentDomain.Load("Assembly-CSharp").GetType(typeName, true);
             }
             catch (Exception ex)
             {
