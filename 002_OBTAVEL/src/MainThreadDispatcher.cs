@@ -59,9 +59,9 @@ namespace OBTAVEL
             // Matching uses delegate equality, so the same method on the same target counts as a
             // duplicate. Example: SavePrefs called three times in one frame queues
             // PlayerPrefs.Save once.
-            if (!Contains(action))
+            lock (_executionQueue)
             {
-                lock (_executionQueue)
+                if (!Contains(action))
                 {
                     _executionQueue.Enqueue(action);
                 }
@@ -81,7 +81,10 @@ namespace OBTAVEL
                 return false;
             }
             CheckAgent();
-            return _executionQueue.Contains(action);
+            lock (_executionQueue)
+            {
+                return _executionQueue.Contains(action);
+            }
         }
 
         static bool HandleEditor(Action action)
