@@ -71,7 +71,7 @@ namespace OBTAVEL.Localization
 			if (Rotator != null)
 				seq.Join(Rotator.DOLocalRotate(sliderShown ? new Vector3(0, 0, 180.0f) : Vector3.zero, sliderDeuration));
 			if (Slider != null)
-				Slider.DOLocalMove(GetSlidingTarget(sliderShown, Slider), sliderDeuration, true).SetEase(Ease.OutSine);
+				seq.Join(Slider.DOLocalMove(GetSlidingTarget(sliderShown, Slider), sliderDeuration, true).SetEase(Ease.OutSine));
 			seq.AppendCallback(() => isMoving = false);
 		}
 
