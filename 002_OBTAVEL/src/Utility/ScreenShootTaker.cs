@@ -92,6 +92,7 @@ namespace OBTAVEL.Utility {
       if(OnScreenShutter != null) OnScreenShutter(true);
 
       ScreenResolution defaultResolution = new ScreenResolution(Screen.width, Screen.height, 1);
+      bool defaultFullScreen = Screen.fullScreen;
       float defaultAspect = (float)Screen.width / Screen.height;
       bool isHorizontal = defaultAspect > 1;
       yield return new WaitForEndOfFrame();
@@ -103,7 +104,7 @@ namespace OBTAVEL.Utility {
           yield return new WaitForEndOfFrame();
         }
       }
-      Screen.SetResolution(defaultResolution.width, defaultResolution.height, false);
+      Screen.SetResolution(defaultResolution.width, defaultResolution.height, defaultFullScreen);
       if(OnScreenShutter != null) OnScreenShutter(false);
       canGetShot = true;
     }
