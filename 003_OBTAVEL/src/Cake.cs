@@ -65,6 +65,8 @@ public class Cake : MonoBehaviour
         if (maxLifesValue != 0)
             lifeBar.maxValue = maxLifesValue;
 
+        cakeSkeletonAnimation.skeleton.SetSkin(skin);
+
         LaunchCake(isShootingBackCharacter);
 
         emergencyDeactivate = DOVirtual.DelayedCall(cProp.speed + 0.1f, () => RemoveCake());
@@ -88,7 +90,7 @@ public class Cake : MonoBehaviour
         xMove = transform.DOMoveX(transform.position.x * 0.5f, speed).SetEase(Ease.Linear);
         yMove = transform.DOMoveY(isShootingBackCharacter ? transform.position.y + 1f : transform.position.y * 0.5f + 1f, 0.25f * speed).OnComplete(() => 
            {
-               transform.DOMoveY(isShootingBackCharacter ? transform.position.y * 0.5f + 1 : transform.position.y * 0.5f, 0.75f * speed).SetEase(Ease.InQuad);
+               yMove = transform.DOMoveY(isShootingBackCharacter ? transform.position.y * 0.5f + 1 : transform.position.y * 0.5f, 0.75f * speed).SetEase(Ease.InQuad);
            });
 
         cakeOnScreenAnimation = DOVirtual.DelayedCall(speed * 0.9f, () => 
@@ -111,7 +113,7 @@ public class Cake : MonoBehaviour
         xMove = transform.DOMoveX(target.transform.position.x, speed).SetEase(Ease.Linear);
         yMove = transform.DOMoveY(target.transform.position.y + 1f, 0.25f * speed).OnComplete(() =>
         {
-            transform.DOMoveY(target.transform.position.y, 0.75f * speed).SetEase(Ease.InQuad);
+            yMove = transform.DOMoveY(target.transform.position.y, 0.75f * speed).SetEase(Ease.InQuad);
         });
 
         cakeOnScreenAnimation = DOVirtual.DelayedCall(speed * 0.9f, () => { GameObject cf = GameManager.gm.CreateCreamSplash(); var pos = transform.position; pos.z = 0; cf.transform.position = pos + new Vector3(0, -0.5f, 0); cf.SetActive(true); });

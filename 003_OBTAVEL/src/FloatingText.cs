@@ -14,6 +14,7 @@ public class FloatingText : MonoBehaviour
         textComponent = GetComponent<Text>();
         textComponent.fontSize = textFontSize;
         textComponent.text = text;
+        textComponent.color = new Color(textComponent.color.r, textComponent.color.g, textComponent.color.b, 1);
         var scale = 1f;
 
         switch (characterType)
@@ -41,6 +42,7 @@ public class FloatingText : MonoBehaviour
         textComponent = GetComponent<Text>();
         textComponent.fontSize = textFontSize;
         textComponent.text = text;
+        textComponent.color = new Color(textComponent.color.r, textComponent.color.g, textComponent.color.b, 1);
         var scale = 2;
         transform.localScale = new Vector3(scale, scale, scale);
 

@@ -118,7 +118,7 @@ public class PlayerCake : MonoBehaviour
 
     private void Update()
     {
-        // Counts from initTime, which is set at the end of Initialize(GameObject). After two
+        // Counts from initTime, which is set at the end of each Initialize. After two
         // seconds the cake is hidden whatever its tweens are doing.
         if (Time.timeSinceLevelLoad - initTime > 2)
         {
@@ -133,6 +133,7 @@ public class PlayerCake : MonoBehaviour
     public void Initialize(Vector3 worldPoint)
     {
         speed = 0.5f;
+        transform.position = new Vector3(0, -3, 0);
         transform.localScale = new Vector3(5, 5, 5);
         xMove = transform.DOMoveX(worldPoint.x - speed * ObjectsMover.movingSpeed, speed);
         yMove = transform.DOMoveY(worldPoint.y + 1, speed);
@@ -144,6 +145,7 @@ public class PlayerCake : MonoBehaviour
                 Bonuses.StartJollyRoger();
             }
         });
+        initTime = Time.timeSinceLevelLoad;
     }
 
     /// <summary>

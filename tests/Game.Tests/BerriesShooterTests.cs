@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -43,6 +44,64 @@ namespace Game.Tests
 			Assert.True(Printed("[voice] hp-57"), string.Join("\n", output));
 			Assert.Contains(Host.Game.SceneName, new[] { "MushroomsEntry", "RateMeScene" });
 			Assert.False(Printed("[exception]") || Printed("[error]"), string.Join("\n", output));
+		}
+
+		void StartShooter()
+		{
+			Start("BerriesShooter");
+			for (int i = 0; i < 50 && Host.Game.SceneName != "BerriesShooter"; i++)
+				Host.Game.Wait(0.1f);
+		}
+
+		// A throw at a bare point, late in the level and again with the same pooled berry, starts at the launch point
+		// and flies until it lands.
+		[Fact]
+		public void BerriesShooter_throws_at_a_point_fly_from_the_launch_point_and_land()
+		{
+			StartShooter();
+			Host.Game.Wait(2.5f);
+			for (int i = 0; i < 2; i++) {
+				PlayerBehaviour.pb.ShootAtPoint(new Vector3(4f, 1f, 0f));
+				var cake = Object.FindObjectsOfType<PlayerCake>().Single();
+				Assert.Equal(new Vector3(0f, -3f, 0f), cake.transform.position);
+				Host.Game.Wait(0.3f);
+				Assert.True(cake.gameObject.activeSelf);
+				Assert.InRange(cake.transform.position.x, 0.1f, 4f);
+				Host.Game.Wait(1.5f);
+				Assert.False(cake.gameObject.activeSelf);
+			}
+		}
+
+		// A kid's berry launched with a skin shows it, and one destroyed by hits while it falls stays where it was.
+		[Fact]
+		public void BerriesShooter_a_kids_berry_shows_its_skin_and_stops_when_destroyed_in_its_fall()
+		{
+			StartShooter();
+			var cake = PoolManager.instance.GetPoolByName("Cakes").GetPooledObject().GetComponent<Cake>();
+			cake.gameObject.SetActive(true);
+			cake.transform.position = new Vector3(2f, 1f, 4f);
+			cake.Initialize(1, false, "Cake3");
+			Assert.Equal("Cake3", cake.cakeSkeletonAnimation.skeleton.Skin?.Name);
+			Host.Game.Wait(0.4f * cake.speed);
+			cake.ReduseLifes(cake.lifes);
+			Assert.False(cake.gameObject.activeSelf);
+			float y = cake.transform.position.y;
+			EngineHost.Frame();
+			Assert.Equal(y, cake.transform.position.y);
+		}
+
+		// A floating text shown again after the last one faded out is seen at full opacity.
+		[Fact]
+		public void BerriesShooter_a_floating_text_shown_again_is_opaque()
+		{
+			StartShooter();
+			for (int i = 0; i < 2; i++) {
+				UIManager.uim.CreateFloatingText("Bonus +200");
+				var text = Object.FindObjectsOfType<FloatingText>().Single().GetComponent<Text>();
+				Assert.Equal(1f, text.color.a);
+				Host.Game.Wait(2.5f);
+				Assert.False(text.gameObject.activeSelf);
+			}
 		}
 	}
 }
