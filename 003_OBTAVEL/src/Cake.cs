@@ -163,8 +163,8 @@ public class Cake : MonoBehaviour
     void ShowLifeBar()
     {
         lifeBarCanvas.SetActive(true);
-        lifeBarBackground.DOFade(255, 1).OnComplete(() => lifeBarBackground.DOFade(0, 1));
-        lifeBarFillArea.DOFade(255, 1).OnComplete(() => lifeBarFillArea.DOFade(0, 1));
-        lifeBarBorder.DOFade(255, 1).OnComplete(() => lifeBarBorder.DOFade(0, 1));
+        lifeBarBackground.DOFade(1, 1).OnComplete(() => lifeBarBackground.DOFade(0, 1));
+        lifeBarFillArea.DOFade(1, 1).OnComplete(() => lifeBarFillArea.DOFade(0, 1));
+        lifeBarBorder.DOFade(1, 1).OnComplete(() => lifeBarBorder.DOFade(0, 1));
     }
 }

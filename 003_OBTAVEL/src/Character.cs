@@ -27,9 +27,9 @@ public class Character : MonoBehaviour
     {
         if (showLifeBar)
         {
-            lifeBarBackground.DOFade(255, 1).OnComplete(() => lifeBarBackground.DOFade(0, 1));
-            lifeBarFillArea.DOFade(255, 1).OnComplete(() => lifeBarFillArea.DOFade(0, 1));
-            lifeBarBorder.DOFade(255, 1).OnComplete(() => lifeBarBorder.DOFade(0, 1));
+            lifeBarBackground.DOFade(1, 1).OnComplete(() => lifeBarBackground.DOFade(0, 1));
+            lifeBarFillArea.DOFade(1, 1).OnComplete(() => lifeBarFillArea.DOFade(0, 1));
+            lifeBarBorder.DOFade(1, 1).OnComplete(() => lifeBarBorder.DOFade(0, 1));
         }
     }
 
