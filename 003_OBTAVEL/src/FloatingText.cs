@@ -31,6 +31,7 @@ public class FloatingText : MonoBehaviour
         }
 
         transform.localScale = new Vector3(scale, scale, scale);
+        yMovingSpeed = 60;
 
         transform.SetParent(UIManager.uim.gamePanel.GetComponent<Transform>());
 
@@ -46,6 +47,7 @@ public class FloatingText : MonoBehaviour
         var scale = 2;
         transform.localScale = new Vector3(scale, scale, scale);
 
+        yMovingSpeed = 60;
         if(slow)
         yMovingSpeed /= 2;
 
