@@ -19,6 +19,7 @@ public class Bonuses : MonoBehaviour
     }
 
     public static int currentBonusAnimation = 0;
+    static Bonuses doubleBonusOwner;
 
     public BonusType bonusType;
 
@@ -153,6 +154,7 @@ public class Bonuses : MonoBehaviour
     IEnumerator DoubleBonusCoroutine()
     {
         PlayerBehaviour.pb.doubleBonus = true;
+        doubleBonusOwner = this;
 
         UIManager.uim.ActivateBonusPanel(bonusType);
 
@@ -168,7 +170,8 @@ public class Bonuses : MonoBehaviour
             yield return new WaitForSeconds(0.1f);
         }
 
-        PlayerBehaviour.pb.doubleBonus = false;
+        if (doubleBonusOwner == this)
+            PlayerBehaviour.pb.doubleBonus = false;
 
         UIManager.uim.DisactivateBonusPanel();
         Destroy(gameObject);
@@ -286,12 +289,13 @@ public class Bonuses : MonoBehaviour
                  {
                      Debug.Log("destroy " + bonusType.ToString());
                      UIManager.uim.DisactivateBonusPanel(); Destroy(gameObject);
-                 });
+                 }).SetTarget(this);
         }
     }
 
     void OnDestroy()
     {
+        DOTween.Kill(this);
         if (bonusType == BonusType.Infinit)
             PlayerBehaviour.pb.infinitBonus = false;
     }
