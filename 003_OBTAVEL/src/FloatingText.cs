@@ -14,6 +14,7 @@ public class FloatingText : MonoBehaviour
         textComponent = GetComponent<Text>();
         textComponent.fontSize = textFontSize;
         textComponent.text = text;
+        textComponent.color = new Color(textComponent.color.r, textComponent.color.g, textComponent.color.b, 1);
         var scale = 1f;
 
         switch (characterType)
@@ -30,6 +31,7 @@ public class FloatingText : MonoBehaviour
         }
 
         transform.localScale = new Vector3(scale, scale, scale);
+        yMovingSpeed = 60;
 
         transform.SetParent(UIManager.uim.gamePanel.GetComponent<Transform>());
 
@@ -41,9 +43,11 @@ public class FloatingText : MonoBehaviour
         textComponent = GetComponent<Text>();
         textComponent.fontSize = textFontSize;
         textComponent.text = text;
+        textComponent.color = new Color(textComponent.color.r, textComponent.color.g, textComponent.color.b, 1);
         var scale = 2;
         transform.localScale = new Vector3(scale, scale, scale);
 
+        yMovingSpeed = 60;
         if(slow)
         yMovingSpeed /= 2;
 
