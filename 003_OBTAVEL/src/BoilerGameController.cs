@@ -61,7 +61,7 @@ public class BoilerGameController : GameControllerBase
             var curFilling = _progressIndicator.GetFillingValue();
             var newFilling = curFilling + _deltaPFilling;
                 _progressIndicator.SetFillAmount(newFilling, SpeedMode.Slow);
-                if (curFilling > 0.99f)
+                if (newFilling > 0.99f)
                 {
                     GameEnd();
                 }
