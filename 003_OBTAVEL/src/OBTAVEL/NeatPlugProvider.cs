@@ -147,7 +147,8 @@ namespace OBTAVEL
             
             LogMessage($"Initializing with ads_enabled={ads_enabled}, tagged_for_children={tagged_for_children}, is_designed_for_families={is_designed_for_families}, non_personalized={non_personalized}");
             // The plugin events are static, so the handlers attach to AdmobAdAgent as a class
-            // rather than to the agent found above.
+            // rather than to the agent found above; a repeated Init drops the earlier ones first.
+            UnsubscribeListeners();
             SubscribeListeners();
             InitAdMob(settings);
             LoadBanner();
