@@ -20,6 +20,7 @@ public class ObjectsSorter : MonoBehaviour
     
     void FillObjectContainer()
     {
+        _objectsContainer.Clear();
         _sortingObjects.ForEach(obj => 
         {
             List<SortingSave> _sortingObjects = new List<SortingSave>();
