@@ -75,8 +75,10 @@ public class MapController : MonoBehaviour {
             foreach(MapPoint point in opened_mapPoints) {
                 point.SetState(MapPointState.Active);
             }
-            _hintPeriod.OnPeriondEnd += Hint;
-            _hintPeriod.SwitchEnabled();
+            if(!_hintPeriod.IsEnabled()) {
+                _hintPeriod.OnPeriondEnd += Hint;
+                _hintPeriod.SwitchEnabled();
+            }
         }
     }
 
