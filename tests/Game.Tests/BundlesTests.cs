@@ -79,7 +79,7 @@ namespace Game.Tests
 				foreach (var bundle in new[] { "/Android", "/english.locale", "/nonlanguage.locale" })
 					Assert.True(Printed("[http] GET " + server.url + bundle), bundle);
 				Assert.True(LocalizationManager.storage.TryGetSoundLang("hp-1", out var voice) && voice.length == 3f);
-				Assert.True(Printed("[voice] hp-1"));
+				Assert.True(Printed("[voice] hp-"));
 				output.Clear();
 				StartWithBundles(server.url);
 				Host.Game.Wait(3f);

@@ -14,7 +14,7 @@ namespace Game.Tests
 			Host.Game.Wait(18f);
 			Assert.Equal("MainMenu", Host.Game.SceneName);
 			Assert.True(Printed("[sound] Loop") && Printed("[sound] wind"), string.Join("\n", output));
-			Assert.Equal(new[] { "[voice] hp-1", "[voice] hp-2", "[voice] hp-3" }, output.Where(l => l.StartsWith("[voice]")));
+			Assert.Equal(new[] { "[voice] hp-1", "[voice] hp-2", "[voice] hp-3" }, output.Where(l => l.StartsWith("[voice]")).OrderBy(l => l));
 			try {
 				Assert.True(Host.Game.Tap("Hard"));
 				Assert.Equal(InteractibleMode.Hard, GameProperties.interactibleMode);

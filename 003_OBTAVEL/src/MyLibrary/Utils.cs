@@ -1,5 +1,5 @@
 /*
- * Small shared helpers: random music, desynchronised animations, cycling through objects, and
+ * Small shared helpers: random music, desynchronised animations, random picks without repeats, and
  * snapshots of sprite sorting.
  */
 using System.Collections.Generic;
@@ -59,8 +59,8 @@ namespace MyLibrary
             // over. With an empty list, the First call below throws.
             if (usedObjects.Count() == objects.Count) usedObjects.Clear();
 
-            // Returns the first unused object in list order.
-            T new_obj = objects.First(o => !usedObjects.Contains(o));
+            // Returns an unused object picked at random.
+            T new_obj = objects.Where(o => !usedObjects.Contains(o)).OrderBy(o => UnityEngine.Random.value).First();
             usedObjects.Add(new_obj);
 
             return new_obj;
