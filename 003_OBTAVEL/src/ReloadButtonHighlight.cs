@@ -30,8 +30,8 @@ public class ReloadButtonHighlight : MonoBehaviour
         while (animationIsPlaying)
         {
             image.sprite = highlightImage;
-            // Each Highlight call starts another coroutine, so calling it while the button is
-            // already blinking runs several loops together.
+            // Each Highlight call stops the running loop before it starts a new one, so one loop
+            // blinks at a time.
             yield return new WaitForSeconds(animationIsPlaying ? 0.3f : 0);
             image.sprite = normalImage;
             yield return new WaitForSeconds(animationIsPlaying ? 0.3f : 0);
@@ -41,6 +41,7 @@ public class ReloadButtonHighlight : MonoBehaviour
     public void Highlight()
     {
         animationIsPlaying = true;
+        StopAllCoroutines();
         StartCoroutine(Animation());
     }
 
