@@ -149,7 +149,7 @@ public class MiddleCharacter : Character
     public void Shoot()
     {
         characterAnimationController.state.SetAnimation(0, CharacterProperties.Animation.shoot.ToString(), false);
-        characterAnimationController.state.AddAnimation(0, properties.speed < 0? CharacterProperties.Animation.walk.ToString() : CharacterProperties.Animation.Idle.ToString(), true, 0);
+        characterAnimationController.state.AddAnimation(0, isWalking ? CharacterProperties.Animation.walk.ToString() : CharacterProperties.Animation.Idle.ToString(), true, 0);
         // Пуля выстреливает в конце анимации
     }
 
