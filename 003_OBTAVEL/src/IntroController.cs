@@ -97,10 +97,10 @@ public class IntroController : GameControllerBase {
         PersonSpineAnimator hippo_animator = _hippo.GetPersonAnimator();
         george_animator.SwitchAnimation(AnimatorState.sit_joy, true);
 
-        george_talker.TalkPhrases(new PhraseSetController(george_first_phrases_set, AnimatorState.Idle, AnimatorState.idle_talk, true), () => {
+        george_talker.TalkPhrases(new PhraseSetController(george_first_phrases_set, AnimatorState.Idle, AnimatorState.idle_talk, false), () => {
             george_animator.SwitchAnimation(AnimatorState.sit_idel, true);
             hippo_animator.SwitchAnimation(AnimatorState.sit_joy, false);
-            hippo_talker.TalkPhrases(new PhraseSetController(hippo_fourth_phrases_set, AnimatorState.Idle, AnimatorState.idle_talk, true), () => {
+            hippo_talker.TalkPhrases(new PhraseSetController(hippo_fourth_phrases_set, AnimatorState.sit_idel, AnimatorState.sit_talk, true), () => {
                 hippo_animator.SwitchAnimation(AnimatorState.sit_idel, true);
                 papa_talker.TalkPhrases(new PhraseSetController(papa_fourth_phrases_set, AnimatorState.Idle_map, AnimatorState.map_talk, true), GoToNextScene);
             }, false);
