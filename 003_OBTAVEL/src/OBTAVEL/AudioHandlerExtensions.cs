@@ -66,9 +66,9 @@ namespace OBTAVEL
 		/// <returns>True if loop enabled, false otherwise.</returns>
 		/// <param name="handler"> AudioHandler parameter.</param>        
         /// <param name="loop">If set to <c>true</c> loop.</param>
-        public static AudioHandler SetLoop(this AudioHandler handler, bool loop = false)
+        public static AudioHandler SetLoop(this AudioHandler handler, bool loop = true)
         {
-			// The default is false, so SetLoop() with no argument turns looping off, not on.
+			// The default is true, as in the handler's Loop, so SetLoop() with no argument turns looping on.
 			return handler.Loop(loop);
 		}
 
@@ -92,10 +92,10 @@ namespace OBTAVEL
         /// <param name="handler">AudioHandler parameter..</param>
         /// <param name="ignore_pause">Global ignore_pause value.</param>
         /// <returns>IgnorePause value</returns>
-        public static AudioHandler SetIgnorePause(this AudioHandler handler, bool ignore_pause = false)
+        public static AudioHandler SetIgnorePause(this AudioHandler handler, bool ignore_pause = true)
         {
-			// Like SetLoop, the default is false, so true must be passed for the sound to ignore
-			// time scale.
+			// Like SetLoop, the default is true, so SetIgnorePause() with no argument makes the sound
+			// ignore time scale.
 			return handler.IgnorePause(ignore_pause);
         }
 
