@@ -25,6 +25,7 @@ public class ConnectionPoint : MonoBehaviour, IPointerEnterHandler
     public void OnPointerEnter(PointerEventData eventData)
     {
         isConnected = true;
+        _sequence.Kill();
         gameObject.SetActive(false);
         AudioController.PlaySound("choose");
 
