@@ -4,6 +4,7 @@ using NewPool;
 public class BonusSpawn : MonoBehaviour
 {
     public static float lastBonusSpawnTime;
+    static ObjectsMover lastBonusSpawnLevel;
     Pool bonusBoxesPool;
 
     float bonusSpawnDelay = 15;
@@ -12,7 +13,12 @@ public class BonusSpawn : MonoBehaviour
     {
         bonusBoxesPool = NewPool.PoolManager.GetPoolByName("bonusBoxes");
 
-        lastBonusSpawnTime = -50;
+        // The shared delay starts anew once a level, not with every spawner.
+        if (lastBonusSpawnLevel != ObjectsMover.instance)
+        {
+            lastBonusSpawnLevel = ObjectsMover.instance;
+            lastBonusSpawnTime = -50;
+        }
     }
 
     public void OnTriggerEnter2D(Collider2D coll)
