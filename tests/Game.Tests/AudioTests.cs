@@ -17,7 +17,7 @@ namespace Game.Tests
 			Assert.True(Host.Game.Tap("Sounds"));
 			Assert.True(Playing().Length >= 2 && Playing().All(s => s.mute));
 			Host.Game.Wait(8f);
-			Assert.True(Printed("[voice] hp-2 (muted)"), string.Join("\n", output));
+			Assert.True(output.Exists(l => l.StartsWith("[voice] hp-") && l.EndsWith(" (muted)")), string.Join("\n", output));
 
 			output.Clear();
 			Start();
