@@ -208,7 +208,7 @@ public class BerriesEntryController : GameControllerBase
 	
 	private IEnumerator _WaitEndMove()
 	{
-		while (_persons.All(p => p.GetPersonAnimator().animatorState != AnimatorState.Idle))
+		while (_persons.Any(p => p.GetPersonAnimator().animatorState != AnimatorState.Idle))
 		{
 			yield return null;
 		}

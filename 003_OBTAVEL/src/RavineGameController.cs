@@ -144,7 +144,7 @@ public class RavineGameController : GameControllerBase
 
 	private void PersonsFirstPart()
 	{
-		PersonBase slowest_person = _persons.OrderByDescending( person => person.GetPersonMovement().GetSpeed() ).First();
+		PersonBase slowest_person = _persons.OrderBy( person => person.GetPersonMovement().GetSpeed() ).First();
 
 		PersonMovement slowest_person_movement = slowest_person.GetPersonMovement();
 

@@ -120,5 +120,18 @@ namespace Game.Tests
 			Assert.True(Printed("hp-51"));
 			Assert.Equal("BerriesShooter", SceneName);
 		}
+
+		[Fact]
+		public void BerriesEntry_speech_waits_for_a_slower_walker()
+		{
+			Start("BerriesEntry");
+			for (int i = 0; i < 300 && SceneName != "BerriesEntry"; i++)
+				Wait(0.01f);
+			Find("Mark").GetComponent<PersonMovement>().SetSpeed(1f);
+			for (int i = 0; i < 900 && !Printed("[voice] hp-48"); i++)
+				Wait(0.01f);
+			// Mark has walked his whole way in before Hippo speaks.
+			Assert.Equal(5.1f, Find("Mark").transform.position.x, 2);
+		}
 	}
 }

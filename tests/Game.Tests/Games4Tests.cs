@@ -64,6 +64,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void RavineGame_speech_waits_for_the_slowest_walker()
+		{
+			Start("RavineGame");
+			for (int i = 0; i < 300 && SceneName != "RavineGame"; i++)
+				Wait(0.01f);
+			Find("Josie").GetComponent<PersonMovement>().SetSpeed(1f);
+			for (int i = 0; i < 900 && !Printed("[voice] hp-98"); i++)
+				Wait(0.01f);
+			Assert.NotEqual("walk", Find("Josie").GetComponent<Spine.Unity.SkeletonAnimation>().AnimationName);
+		}
+
+		[Fact]
 		public void SaveLouie_backpack_opened_rope_picked_after_a_wrong_item_and_pulls_get_Louie_out()
 		{
 			Start("SaveLouie");
