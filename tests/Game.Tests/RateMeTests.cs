@@ -38,5 +38,21 @@ namespace Game.Tests
 			Assert.Equal("MushroomsEntry", Host.Game.SceneName);
 			Assert.Equal(1, PlayerPrefs.GetInt("RateMeModule:positive"));
 		}
+
+		// Close after the fifth star rates once and leads on once.
+		[Fact]
+		public void Close_after_the_fifth_star_tells_the_close_once()
+		{
+			Start("BerriesShooter");
+			Host.Game.Wait(2f);
+			Assert.True(ShowsDialogAfterBerriesShooter(), string.Join("\n", output));
+			int closes = 0;
+			RateMePlugin.RateMeModule.OnCloseDialogue += rated => closes++;
+			Assert.True(Host.Game.Tap("Star5"));
+			Assert.True(Host.Game.Tap("Close"));
+			Host.Game.Wait(2f);
+			Assert.Equal(1, closes);
+			Assert.Equal("MushroomsEntry", Host.Game.SceneName);
+		}
 	}
 }

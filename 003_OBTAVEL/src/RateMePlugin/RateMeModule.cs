@@ -181,8 +181,8 @@ namespace RateMePlugin
 					string[] arr_name = cl.name.Split("_"[0]);
 					if(arr_name.Length > 1 && arr_name[0].Equals(clip_prefix)) 
 					{
-						Languages.Language lang = (Languages.Language)System.Enum.Parse(typeof(Languages.Language), arr_name[1]);
-						if(System.Enum.IsDefined(typeof(Languages.Language), lang)) 
+						Languages.Language lang;
+						if(System.Enum.TryParse(arr_name[1], out lang) && System.Enum.IsDefined(typeof(Languages.Language), lang)) 
 						{
 							if(localised_data.ContainsKey(lang)) 
 							{
@@ -222,8 +222,8 @@ namespace RateMePlugin
 					{
 						string arg_key = data[i].Substring(0, pos);
 						string arg_val = data[i].Substring(pos + 1);
-						Languages.Language lang = (Languages.Language)System.Enum.Parse(typeof(Languages.Language), arg_key);
-						if(System.Enum.IsDefined(typeof(Languages.Language), lang)) 
+						Languages.Language lang;
+						if(System.Enum.TryParse(arg_key, out lang) && System.Enum.IsDefined(typeof(Languages.Language), lang)) 
 						{
 							if(localised_data.ContainsKey(lang)) 
 							{
@@ -431,9 +431,9 @@ namespace RateMePlugin
         /// </summary>
 		private static void OnClosed()
 		{
-			// Closing after a positive star counts as a rating, so the store page still opens;
-			// only a close without a positive choice adds to closed_val. Listeners get false for a
-			// plain close.
+			// Closing after a positive star counts as a rating, so the store page still opens and
+			// OnRateClicked tells the listeners; only a close without a positive choice adds to
+			// closed_val. Listeners get false for a plain close.
 			if (positive) 
 			{
 				OnRateClicked();
@@ -443,9 +443,8 @@ namespace RateMePlugin
 				closed_val++;
 				SetVal(closed_var, closed_val);
 				ShowDialogue (false, false, true);
+				if(OnCloseDialogue != null) OnCloseDialogue(positive);
 			}
-
-			if(OnCloseDialogue != null) OnCloseDialogue(positive);
         }
 
         /// <summary>
