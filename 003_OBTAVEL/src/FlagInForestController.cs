@@ -263,6 +263,7 @@ public class FlagInForestController : GameControllerBase {
         var hippo_talker = hippo.GetPersonTalker();
 
         _fader.SmoothFade(0.0f, 0.5f);
+        _hintStep = 1;
 
         _panel.Hide(Side.Left, () => {
             hippo_talker.TalkPhrases(new PhraseSetController(hippo_third_phrases_set, AnimatorState.Idle, AnimatorState.idle_talk, true), () => {
@@ -286,6 +287,7 @@ public class FlagInForestController : GameControllerBase {
         var papa_talker = papa.GetPersonTalker();
 
         var camera_focus = Vector3.zero;
+        _hintStep = 2;
 
         hippo_talker.TalkPhrases(new PhraseSetController(hippo_fourth_phrases_set, AnimatorState.Idle, AnimatorState.idle_talk, true), () => {
             papa_talker.TalkPhrases(new PhraseSetController(papa_fouth_phrases_set, AnimatorState.Idle, AnimatorState.idle_talk, true), () => {

@@ -24,5 +24,21 @@ namespace Game.Tests
 			Assert.True(Printed("&_u=.sB&av=a_ScoutCamp_1.0&_v=ma1b3&ec=FB_FMVSE_UPDATE_APP&ea=Click+Update+button&ev=0&el=&qt=2500&z=185"));
 			Assert.True(Printed("[analytics] FB_FMVSE_UPDATE_APP {message=Click Update button}"));
 		}
+
+		// On a device whose locale writes 12,5 the message's 12.5 still goes as the number 12.5.
+		[Fact]
+		public void A_level_complete_value_goes_as_its_number_on_a_comma_locale()
+		{
+			var culture = System.Globalization.CultureInfo.CurrentCulture;
+			try {
+				System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+				Start();
+				OBTAVEL.AnalyticsManager.LogEvent(OBTAVEL.AnalyticsEvents.LevelComplete, "stars:3;time:12.5");
+				Assert.True(Printed("[analytics] LevelComplete {stars=3, time=12,5}"), string.Join("\n", output));
+			}
+			finally {
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}
+		}
 	}
 }

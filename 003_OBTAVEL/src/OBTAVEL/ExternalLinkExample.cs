@@ -54,10 +54,9 @@ namespace OBTAVEL
         }
 
         /// <summary>
-        /// The body is empty, so a call has no visible effect until a subclass hides it with its
-        /// own version.
+        /// The body is empty, so a call has no visible effect until a subclass overrides it.
         /// </summary>
-        public void Show(bool param)
+        public virtual void Show(bool param)
     	{
 
     	}

@@ -79,7 +79,7 @@ namespace OBTAVEL.AnalyticsLog
 							object val_obj;
 							float fval = 0;
 							int ival = 0;
-							if(float.TryParse(val, out fval)) 
+							if(float.TryParse(val, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out fval)) 
 							{
 								val_obj = fval;	
 								UnityEngine.Debug.Log("UnityAnalytics: " + logEvent + " param " + key + " is float");
