@@ -22,9 +22,7 @@ namespace Game.Tests
 		[Fact]
 		public void BerriesShooter_kids_hit_by_taps_score_until_the_time_is_up()
 		{
-			Start("BerriesShooter");
-			for (int i = 0; i < 50 && Host.Game.SceneName != "BerriesShooter"; i++)
-				Host.Game.Wait(0.1f);
+			StartLoaded("BerriesShooter");
 			Host.Game.Wait(1f);
 			Assert.True(Host.Game.Tap("Sky"));
 			Host.Game.Wait(0.5f);
@@ -46,19 +44,12 @@ namespace Game.Tests
 			Assert.False(Printed("[exception]") || Printed("[error]"), string.Join("\n", output));
 		}
 
-		void StartShooter()
-		{
-			Start("BerriesShooter");
-			for (int i = 0; i < 50 && Host.Game.SceneName != "BerriesShooter"; i++)
-				Host.Game.Wait(0.1f);
-		}
-
 		// A throw at a bare point, late in the level and again with the same pooled berry, starts at the launch point
 		// and flies until it lands.
 		[Fact]
 		public void BerriesShooter_throws_at_a_point_fly_from_the_launch_point_and_land()
 		{
-			StartShooter();
+			StartLoaded("BerriesShooter");
 			Host.Game.Wait(2.5f);
 			for (int i = 0; i < 2; i++) {
 				PlayerBehaviour.pb.ShootAtPoint(new Vector3(4f, 1f, 0f));
@@ -76,7 +67,7 @@ namespace Game.Tests
 		[Fact]
 		public void BerriesShooter_a_kids_berry_shows_its_skin_and_stops_when_destroyed_in_its_fall()
 		{
-			StartShooter();
+			StartLoaded("BerriesShooter");
 			var cake = PoolManager.instance.GetPoolByName("Cakes").GetPooledObject().GetComponent<Cake>();
 			cake.gameObject.SetActive(true);
 			cake.transform.position = new Vector3(2f, 1f, 4f);
@@ -94,7 +85,8 @@ namespace Game.Tests
 		[Fact]
 		public void BerriesShooter_a_floating_text_shown_again_is_opaque()
 		{
-			StartShooter();
+			StartLoaded("BerriesShooter");
+			Host.Game.Wait(0.1f);
 			for (int i = 0; i < 2; i++) {
 				UIManager.uim.CreateFloatingText("Bonus +200");
 				var text = Object.FindObjectsOfType<FloatingText>().Single().GetComponent<Text>();

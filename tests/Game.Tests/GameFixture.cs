@@ -23,6 +23,14 @@ namespace Game.Tests
 			Host.Game.Start(data, first_scene);
 		}
 
+		// Starts the game at the scene and lets it run until that scene is loaded, before its objects have started.
+		protected void StartLoaded(string scene)
+		{
+			Start(scene);
+			for (int i = 0; i < 500 && Host.Game.SceneName != scene; i++)
+				Host.Game.Wait(0.01f);
+		}
+
 		protected bool Printed(string text) => output.Exists(line => line.Contains(text));
 
 		// Every sound and voice a test's run asks for has its clip in the player's language or in no language.

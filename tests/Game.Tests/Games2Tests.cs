@@ -124,9 +124,7 @@ namespace Game.Tests
 		[Fact]
 		public void BerriesEntry_speech_waits_for_a_slower_walker()
 		{
-			Start("BerriesEntry");
-			for (int i = 0; i < 300 && SceneName != "BerriesEntry"; i++)
-				Wait(0.01f);
+			StartLoaded("BerriesEntry");
 			Find("Mark").GetComponent<PersonMovement>().SetSpeed(1f);
 			for (int i = 0; i < 900 && !Printed("[voice] hp-48"); i++)
 				Wait(0.01f);

@@ -66,9 +66,7 @@ namespace Game.Tests
 		[Fact]
 		public void RavineGame_speech_waits_for_the_slowest_walker()
 		{
-			Start("RavineGame");
-			for (int i = 0; i < 300 && SceneName != "RavineGame"; i++)
-				Wait(0.01f);
+			StartLoaded("RavineGame");
 			Find("Josie").GetComponent<PersonMovement>().SetSpeed(1f);
 			for (int i = 0; i < 900 && !Printed("[voice] hp-98"); i++)
 				Wait(0.01f);
