@@ -49,7 +49,7 @@ namespace OBTAVEL.AssetBundles
 
         void InitMainManifest(AssetBundleManifest manifest)
         {
-            BundlesManager.GetBundle(1).OnEachLoad(InitNonLanguage).LoadOnZeroScene();
+            BundlesManager.GetBundle(BundlesManager.nonLocalizedBundle).OnEachLoad(InitNonLanguage).LoadOnZeroScene();
 
             if (manifest && BundlesManager.settings.manifest_state.HasState(ManifestLogic.CheckLanguages))
             {
@@ -70,7 +70,7 @@ namespace OBTAVEL.AssetBundles
                 return;
 
             if (target_lang != Languages.Language.none)
-                BundlesManager.GetBundle(0).AbortLoad();
+                BundlesManager.GetBundle(BundlesManager.localizedBundle).AbortLoad();
 
             Languages.Language energy_saver = Languages.GetMainLanguage();
 
@@ -102,7 +102,7 @@ namespace OBTAVEL.AssetBundles
             if (loaded_lang != required_lang)
             {
                 bool allow_update_app = MainManifest.GetState() == MainManifest.State.Loaded || target_lang == energy_saver;
-                BundlesManager.GetBundle(0)
+                BundlesManager.GetBundle(BundlesManager.localizedBundle)
                     .SetTargetLang(target_lang)
                     .OnNextLoad(InitLanguage)
                     .AllowRestartAfterError(allow_update_app)
@@ -132,7 +132,7 @@ namespace OBTAVEL.AssetBundles
         public void LanguageBundleFreeMemory()
         {
             language_sounds.Clear();
-            BundlesManager.GetBundle(0).Unload(true);
+            BundlesManager.GetBundle(BundlesManager.localizedBundle).Unload(true);
             loaded_lang = Languages.Language.none;
             target_lang = Languages.Language.none;
         }
@@ -152,7 +152,7 @@ namespace OBTAVEL.AssetBundles
         {
             if (language == Languages.Language.none)
                 return string.Empty;
-            return BundlesManager.GetBundle(0).path.Path(language);
+            return BundlesManager.GetBundle(BundlesManager.localizedBundle).path.Path(language);
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace OBTAVEL.AssetBundles
             if (manifest)
             {
                 string[] bundles = manifest.GetAllAssetBundles();
-                int loc_postfix_size = BundlesManager.GetBundle(0).path.postfix.Length;
+                int loc_postfix_size = BundlesManager.GetBundle(BundlesManager.localizedBundle).path.postfix.Length;
 
                 List<Languages.Language> current_langs = new List<Languages.Language>(OBTAVELSettings.settings.localized_local_storage);
 
