@@ -72,19 +72,19 @@ namespace OBTAVEL.AssetBundles
             if (target_lang != Languages.Language.none)
                 BundlesManager.GetBundle(BundlesManager.localizedBundle).AbortLoad();
 
-            Languages.Language energy_saver = Languages.GetMainLanguage();
+            Languages.Language main_language = Languages.GetMainLanguage();
 
             if (MainManifest.GetState() == MainManifest.State.Loaded && !Languages.IsAvailable(required_lang))
             {
                 if (loaded_lang == Languages.Language.none)
                 {
-                    if (required_lang == energy_saver)
+                    if (required_lang == main_language)
                     {
-                        Debug.LogError("LocalizationManager: Initialization language are skipped because " + energy_saver + " and " + required_lang + " bundles not found.");
+                        Debug.LogError("LocalizationManager: Initialization language are skipped because " + main_language + " and " + required_lang + " bundles not found.");
                         return;
                     }
                     else
-                        required_lang = energy_saver;
+                        required_lang = main_language;
                 }
                 else
                 {
@@ -101,7 +101,7 @@ namespace OBTAVEL.AssetBundles
 
             if (loaded_lang != required_lang)
             {
-                bool allow_update_app = MainManifest.GetState() == MainManifest.State.Loaded || target_lang == energy_saver;
+                bool allow_update_app = MainManifest.GetState() == MainManifest.State.Loaded || target_lang == main_language;
                 BundlesManager.GetBundle(BundlesManager.localizedBundle)
                     .SetTargetLang(target_lang)
                     .OnNextLoad(InitLanguage)
@@ -118,11 +118,11 @@ namespace OBTAVEL.AssetBundles
                 if (Debug.isDebugBuild)
                     Debug.LogWarning("LocalizationManager: InitLanguage failure - AssetBundle is null!");
 
-                Languages.Language energy_saver = Languages.GetMainLanguage();
-                if (loaded_lang == Languages.Language.none && target_lang != energy_saver && !Application.isEditor)
+                Languages.Language main_language = Languages.GetMainLanguage();
+                if (loaded_lang == Languages.Language.none && target_lang != main_language && !Application.isEditor)
                 {
                     target_lang = Languages.Language.none;
-                    InitLanguage(energy_saver);
+                    InitLanguage(main_language);
                 }
                 return;
             }
