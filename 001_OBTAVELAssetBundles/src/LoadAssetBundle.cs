@@ -35,10 +35,10 @@ namespace OBTAVEL.AssetBundles
         public virtual AssetBundle Load()
         {
             loadPrepared = true;
-            AssetBundle return_v = AssetBundle.LoadFromFile(identifier);
-            CallLoadDoneEvent(return_v);
+            AssetBundle loaded_bundle = AssetBundle.LoadFromFile(identifier);
+            CallLoadDoneEvent(loaded_bundle);
             Dispose();
-            return return_v;
+            return loaded_bundle;
         }
 
         public LoadAssetBundle OnComplete(System.Action<AssetBundle> callback)
@@ -278,13 +278,13 @@ namespace OBTAVEL.AssetBundles
 
         void ApplicationPauseAgent_Event(bool is_pause)
         {
-            string fe_log = "Download " + (is_pause ? "paused: " : "unpaused: ");
+            string pause_log = "Download " + (is_pause ? "paused: " : "unpaused: ");
             if (string.IsNullOrEmpty(last_error))
-                fe_log += "no errors.";
+                pause_log += "no errors.";
             else
-                fe_log += last_error;
+                pause_log += last_error;
 
-            AnalyticsManager.LogEvent(AnalyticsEvents.FileDownload, fe_log);
+            AnalyticsManager.LogEvent(AnalyticsEvents.FileDownload, pause_log);
         }
 
         bool StillWaitReachable()
