@@ -328,11 +328,11 @@ namespace OBTAVEL.AssetBundles {
 		//Python style Equality
 		public override bool Equals (object obj)
 		{
-			var bundle = obj as ManagedBundle;
-			if (bundle == null)
+			var other = obj as ManagedBundle;
+			if (other == null)
 				return false;
 
-			return path == bundle.path;
+			return path == other.path;
 		}
 
 		public override int GetHashCode ()
@@ -341,12 +341,12 @@ namespace OBTAVEL.AssetBundles {
 		}
 
 		public static bool operator == (ManagedBundle bundle1, ManagedBundle bundle2) {
-			var a = (object)bundle1 == null;
-			var b = (object)bundle2 == null;
+			var is_null1 = (object)bundle1 == null;
+			var is_null2 = (object)bundle2 == null;
 
-			if (a != b) {
+			if (is_null1 != is_null2) {
 				return false;
-			} else if (a){
+			} else if (is_null1){
 				return true;
 			}
 			return bundle1.path == bundle2.path;
