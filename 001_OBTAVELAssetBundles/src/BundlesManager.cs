@@ -101,9 +101,9 @@ namespace OBTAVEL.AssetBundles
         {
             if (prepareNowIndex < settings.bundles.Length)
             {
-                var mb = settings.bundles[prepareNowIndex++];
-                if (mb.IsNeedPrepareLoad())
-                    mb.OnNextLoad(PrepareNext).LoadAsync();
+                var bundle = settings.bundles[prepareNowIndex++];
+                if (bundle.IsNeedPrepareLoad())
+                    bundle.OnNextLoad(PrepareNext).LoadAsync();
                 else
                     PrepareNext();
             }
