@@ -26,12 +26,11 @@ namespace OBTAVEL.AssetBundles
         {
             if (bundle)
             {
-                AssetBundle manifestBundle = bundle;
                 AssetBundleManifest assetBundleManifest = bundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
                 if (OnLoadDone != null)
                     OnLoadDone(assetBundleManifest);
 
-                OBTAVEL.NextFrameCall.Add(delegate () { manifestBundle.Unload(false); });
+                OBTAVEL.NextFrameCall.Add(delegate () { bundle.Unload(false); });
             }
             else if (OnLoadDone != null)
                 OnLoadDone(null);

@@ -207,8 +207,7 @@ namespace OBTAVEL.AssetBundles
 
                 if (Application.isEditor && (!localized || handler.loaded_lang == Languages.Language.none) && SceneManager.GetActiveScene().buildIndex != 0)
                 {
-                    UnityEngine.Object[] assets = bundle.LoadAllAssets<AudioClip>();
-                    BufferClips(assets);
+                    BufferClips(bundle.LoadAllAssets<AudioClip>());
                 }
                 else
                      bundle.LoadAllAssetsAsync<AudioClip>().OnComplete(OnComplete).LoadForNextScene();
@@ -216,8 +215,7 @@ namespace OBTAVEL.AssetBundles
 
             private void OnComplete(AsyncOperation operation)
             {
-                UnityEngine.Object[] assets = ((AssetBundleRequest)operation).allAssets;
-                BufferClips(assets);
+                BufferClips(((AssetBundleRequest)operation).allAssets);
             }
 
             private void BufferClips(UnityEngine.Object[] res)
