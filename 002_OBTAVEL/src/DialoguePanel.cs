@@ -71,7 +71,7 @@ public abstract class DialoguePanel : MonoBehaviour, IExternalLink
 			}
 			TweenParams tParams = new TweenParams().SetEase( this.easing ).SetUpdate( true );
 			if (!show) {
-				tParams.OnComplete( new TweenCallback( DeactivatePanelObjects ) );
+				tParams.OnComplete( DeactivatePanelObjects );
 			}
 			TweenAnimation( show, tParams );
 		}

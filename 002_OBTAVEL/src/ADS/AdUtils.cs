@@ -116,7 +116,7 @@ namespace OBTAVEL.ADS
 		}
 
         public static Vector2 GetAdSizeForScreen(this AdSize ad_size, float screen_width, float screen_height){
-            BannerProp prop = GetBannerProp((float)Mathf.Max(screen_width, screen_height) / Mathf.Min(screen_width, screen_height));
+            BannerProp prop = GetBannerProp(Mathf.Max(screen_width, screen_height) / Mathf.Min(screen_width, screen_height));
 			if (prop != null)
 				return prop.GetAdSizeOnScreen (ad_size, screen_width, screen_height);
 

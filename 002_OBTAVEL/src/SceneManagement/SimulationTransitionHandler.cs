@@ -20,7 +20,7 @@ namespace OBTAVEL.SceneManagement
 
 		protected override void PrepareTransition()
 		{
-			ServiceFade.FadeScreen(1f, fade_in_duration, new Action(ScreenGotObscured), fade_color);
+			ServiceFade.FadeScreen(1f, fade_in_duration, ScreenGotObscured, fade_color);
 		}
 
 		private void ScreenGotObscured()
@@ -49,7 +49,7 @@ namespace OBTAVEL.SceneManagement
 			}
 			if (resources_loading && visible_loading_ui)
 				ServiceFade.HideLoadingUI();
-			ServiceFade.FadeScreen(0f, fade_out_duration, new Action(SceneLoaderBase.CompleteTransition), Color.black);
+			ServiceFade.FadeScreen(0f, fade_out_duration, SceneLoaderBase.CompleteTransition, Color.black);
 		}
 	}
 }
