@@ -64,8 +64,7 @@ namespace OBTAVEL.SceneManagement
 		static void InitializeSceneOffers()
 		{
 			offers_list = new List<ISceneOffer>(4);
-			Assembly assembley = System.AppDomain.CurrentDomain.Load("Assembly-CSharp");
-			InitializeSceneOffers(assembley);
+			InitializeSceneOffers(System.AppDomain.CurrentDomain.Load("Assembly-CSharp"));
 		}
 
 		static void InitializeSceneOffers(Assembly assembly)
