@@ -34,9 +34,9 @@ namespace OBTAVEL.Localization
 
 				var toggleGroup = toggles_parrent.GetComponent<ToggleGroup>();
 
-				foreach (var _item_ in lang_icons) {
+				foreach (var lang_icon in lang_icons) {
 					var clone = Instantiate(toggle_prefab);
-					clone.name = _item_.Key.ToString();
+					clone.name = lang_icon.Key.ToString();
 					clone.transform.SetParent(toggles_parrent);
 					clone.transform.localScale = Vector3.one;
 
@@ -44,11 +44,11 @@ namespace OBTAVEL.Localization
 					if (toggle != null) {
 						var im = toggle.targetGraphic as Image;
 						if (im != null) {
-							im.sprite = GetLangSprite(_item_.Key);
+							im.sprite = GetLangSprite(lang_icon.Key);
 						}
 						var lang_toggle = clone.GetComponent<LangToggle>();
 						if (lang_toggle != null)
-							lang_toggle.lang = _item_.Key;
+							lang_toggle.lang = lang_icon.Key;
 						if (toggleGroup != null)
 							toggle.group = toggleGroup;
 					}
