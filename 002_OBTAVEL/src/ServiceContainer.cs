@@ -82,10 +82,10 @@ namespace OBTAVEL
             if(!container)
             {
                 container = new GameObject("ServiceContainer");
-                GameObject stage = new GameObject("EventSystem", typeof(EventSystem));
-                stage.GetComponent<Transform>().SetParent(container.transform, false);
+                GameObject event_system = new GameObject("EventSystem", typeof(EventSystem));
+                event_system.GetComponent<Transform>().SetParent(container.transform, false);
                 // forceModuleActive makes this input module always active.
-                stage.AddComponent<StandaloneInputModule>().forceModuleActive = true;
+                event_system.AddComponent<StandaloneInputModule>().forceModuleActive = true;
                 // DontDestroyOnLoad on the root keeps the container, its EventSystem and the
                 // canvas across scene changes.
                 GameObject.DontDestroyOnLoad(container); 
