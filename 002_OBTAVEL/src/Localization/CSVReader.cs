@@ -12,10 +12,10 @@ namespace OBTAVEL.Localization
 		public static List<Dictionary<string, object>> Read(string data)
 		{
 			char[] trim_chars = { '\"' };
-			var list = new List<Dictionary<string, object>>();
+			var entries = new List<Dictionary<string, object>>();
 			string[] lines = Regex.Split(data, LINE_SPLIT_RE);
 
-			if (lines.Length <= 1) return list;
+			if (lines.Length <= 1) return entries;
 
 			string[] headers = Regex.Split(lines[0], SPLIT_RE);
 			for (int i = 1; i < lines.Length; i++) {
@@ -38,9 +38,9 @@ namespace OBTAVEL.Localization
 					}
 					entry[headers[j]] = finalvalue;
 				}
-				list.Add(entry);
+				entries.Add(entry);
 			}
-			return list;
+			return entries;
 		}
 	}
 }

@@ -50,12 +50,12 @@ namespace OBTAVEL.Localization {
 					}
 				case TextFormat.Obsolete:
 					List<Dictionary<string, object>> loaded_data = CSVReader.Read(content);
-					LocalTextData[] td = new LocalTextData[loaded_data.Count];
+					LocalTextData[] texts = new LocalTextData[loaded_data.Count];
 					if (loaded_data[0].ContainsKey(lang_key)) {
 						for (int i = 0; i < loaded_data.Count; i++) {
-							td[i] = new LocalTextData { key = loaded_data[i]["Keys"].ToString().Trim(), text = loaded_data[i][lang_key].ToString().Trim() };
+							texts[i] = new LocalTextData { key = loaded_data[i]["Keys"].ToString().Trim(), text = loaded_data[i][lang_key].ToString().Trim() };
 						}
-						result = new LocalizationText { data = td };
+						result = new LocalizationText { data = texts };
 						return true;
 					}
 					break;
