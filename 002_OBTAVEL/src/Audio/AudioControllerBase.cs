@@ -86,22 +86,22 @@ namespace OBTAVEL.Audio {
         Debug.LogWarning("AudioController: no clip to play");
         return sound;
       }
-      var list = Instance.sounds;
+      var sounds = Instance.sounds;
       if(sound.stream.settings.isSoloGroup)
         Release(sound.stream.group);
       var source = handler.source;
-      for(int i = 0; source == null && i < list.Count; i++) {
-        if(list[i].stream == sound.stream && list[i].source != null && !list[i].source.isPlaying)
-          source = list[i].source;
+      for(int i = 0; source == null && i < sounds.Count; i++) {
+        if(sounds[i].stream == sound.stream && sounds[i].source != null && !sounds[i].source.isPlaying)
+          source = sounds[i].source;
       }
       if(source == null) {
         var go = new GameObject(sound.stream.group == AudioGroupSettings.VOICE ? "Voice" : AudioGroupSettings.GetDefaultNameGroup(sound.stream.group));
         go.transform.SetParent(Instance.transform);
         source = go.AddComponent<AudioSource>();
       }
-      foreach(var other in list)
+      foreach(var other in sounds)
         if(other.source == source) other.source = null;
-      list.RemoveAll(s => s.source == null);
+      sounds.RemoveAll(s => s.source == null);
       sound.source = source;
       sound.start_time = Time.time;
       source.clip = sound.clip;
@@ -111,7 +111,7 @@ namespace OBTAVEL.Audio {
       source.outputAudioMixerGroup = handler.mixer_group;
       sound.Apply();
       source.Play();
-      list.Add(sound);
+      sounds.Add(sound);
       return sound;
     }
 
