@@ -53,11 +53,11 @@ public static class ExternalLinksManager
 		ExternalLinkVisible( visible_index >= 0 || fullscreen_banner_shown );
 	}
 
-	private static void ShowLink( int link )
+	private static void ShowLink( int link_index )
 	{
 		for (int i = 0; i < links_list.Count; i++) {
 			try {
-				links_list[i].Show( link == i );
+				links_list[i].Show( link_index == i );
 			} catch (Exception e) {
 				Utils.LogException( e, "ExternalLinksManager" );
 			}
