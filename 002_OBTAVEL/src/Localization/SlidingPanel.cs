@@ -53,16 +53,16 @@ namespace OBTAVEL.Localization
 
 			if (sliderShown && scroller != null && children != null && children.Length > 0) {
 				var lang = Languages.GetLanguage();
-				int item = -1;
+				int active_item = -1;
 				for (int i = 0; i < children.Length; i++) {
 					if (children[i].lang == lang) {
-						item = i;
+						active_item = i;
 						break;
 					}
 				}
 
-				if (item >= 0) {
-					StartCoroutine(ScrollToActive(GetScrollPos(item)));
+				if (active_item >= 0) {
+					StartCoroutine(ScrollToActive(GetScrollPos(active_item)));
 				}
 			}
 
