@@ -172,13 +172,13 @@ namespace RateMePlugin
 			// Loads every AudioClip in the folder, but only names of the form prefix_Language are
 			// used: "rateme_English" splits on '_' into "rateme" and "English" and fills the
 			// English entry. A name with more parts uses only its second part.
-			AudioClip[] ar = Resources.LoadAll<AudioClip>("RateMeModuleRes/");
-			if(ar != null) 
+			AudioClip[] clips = Resources.LoadAll<AudioClip>("RateMeModuleRes/");
+			if(clips != null) 
 			{
-				for(int i = 0; i < ar.Length; i++) 
+				for(int i = 0; i < clips.Length; i++) 
 				{
-					AudioClip cl = ar[i];
-					string[] arr_name = cl.name.Split("_"[0]);
+					AudioClip clip = clips[i];
+					string[] arr_name = clip.name.Split("_"[0]);
 					if(arr_name.Length > 1 && arr_name[0].Equals(clip_prefix)) 
 					{
 						Languages.Language lang;
@@ -190,12 +190,12 @@ namespace RateMePlugin
 								// copy is changed and written back, and without the write-back the
 								// change would be lost.
 								LocalisedData tmp = localised_data[lang];
-								tmp.audio = cl;
+								tmp.audio = clip;
 								localised_data[lang] = tmp;
 							} 
 							else 
 							{
-								localised_data.Add(lang, new LocalisedData(cl, string.Empty));
+								localised_data.Add(lang, new LocalisedData(clip, string.Empty));
 							}
 						}
 					}

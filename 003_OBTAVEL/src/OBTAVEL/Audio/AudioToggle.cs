@@ -24,21 +24,21 @@ namespace OBTAVEL.Audio {
 		
 		void SetValues() {
 			active = false;
-			bool flag = false;
+			bool muted = false;
 			switch(ToggleType) {
 				case Toggles.Music:
-					flag = AudioController.GetGroup(StreamGroup.MUSIC).IsMuted();
+					muted = AudioController.GetGroup(StreamGroup.MUSIC).IsMuted();
 					break;
 				case Toggles.Sounds:
-					flag = AudioController.GetGroup(StreamGroup.FX).IsMuted();
+					muted = AudioController.GetGroup(StreamGroup.FX).IsMuted();
 					break;
 				case Toggles.Vibro:
-					flag = !Vibration.IsEnabled();
+					muted = !Vibration.IsEnabled();
 					break;
 				default:
 					break;
 			}
-			SetToggle(flag);
+			SetToggle(muted);
 			active = true;
 		}
 		
