@@ -100,7 +100,7 @@ namespace OBTAVEL
 			AdSize size = null
 		)
 		{
-			global::OBTAVEL.ADS.SmallBannerLifecycle smallBannerLifecycle = ServiceFade.FindReceiver<OBTAVEL.ADS.SmallBannerLifecycle>();
+			OBTAVEL.ADS.SmallBannerLifecycle smallBannerLifecycle = ServiceFade.FindReceiver<OBTAVEL.ADS.SmallBannerLifecycle>();
 			if (smallBannerLifecycle != null)
 			{
 				smallBannerLifecycle.OverrideSettings(visible, pos, size);
@@ -118,7 +118,7 @@ namespace OBTAVEL
 			AdSize size = null
 		)
 		{
-			global::OBTAVEL.ADS.NativeBannerLifecycle nativeBannerLifecycle = ServiceFade.FindReceiver<OBTAVEL.ADS.NativeBannerLifecycle>();
+			OBTAVEL.ADS.NativeBannerLifecycle nativeBannerLifecycle = ServiceFade.FindReceiver<OBTAVEL.ADS.NativeBannerLifecycle>();
 			if (nativeBannerLifecycle != null)
 			{
 				nativeBannerLifecycle.OverrideSettings(visible, pos, size);

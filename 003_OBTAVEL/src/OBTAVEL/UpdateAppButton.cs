@@ -20,9 +20,7 @@ namespace OBTAVEL
 
         private void Awake()
         {
-            RuntimePlatform targetPlatform = Application.platform;
-
-            switch(targetPlatform)
+            switch(Application.platform)
             {
                 case RuntimePlatform.Android:
                     if(!CheckVersionModule.IsAvailableUpdateApp())
