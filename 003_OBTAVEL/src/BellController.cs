@@ -104,10 +104,10 @@ public class BellController : MonoBehaviour
 
     private TimeSpan ConvertToTimeSpan(string time)
     {
-        string[] ttime = time.Split(new char[]{':'});
+        string[] parts = time.Split(new char[]{':'});
 
-        int hours = int.Parse(ttime.First());
-        int minutes = int.Parse(ttime.Last());
+        int hours = int.Parse(parts.First());
+        int minutes = int.Parse(parts.Last());
 
         return new TimeSpan(hours, minutes, 0);
     }

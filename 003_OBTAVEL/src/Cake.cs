@@ -95,11 +95,11 @@ public class Cake : MonoBehaviour
 
         cakeOnScreenAnimation = DOVirtual.DelayedCall(speed * 0.9f, () => 
          {
-             GameObject cf = GameManager.gm.CreateCreamSplash(); 
+             GameObject creamSplash = GameManager.gm.CreateCreamSplash(); 
              var pos = transform.position;
              pos.z = 0;
-             cf.transform.position = pos + new Vector3(0, -0.5f, 0);
-             cf.SetActive(true);
+             creamSplash.transform.position = pos + new Vector3(0, -0.5f, 0);
+             creamSplash.SetActive(true);
          });
 
 
@@ -116,7 +116,7 @@ public class Cake : MonoBehaviour
             yMove = transform.DOMoveY(target.transform.position.y, 0.75f * speed).SetEase(Ease.InQuad);
         });
 
-        cakeOnScreenAnimation = DOVirtual.DelayedCall(speed * 0.9f, () => { GameObject cf = GameManager.gm.CreateCreamSplash(); var pos = transform.position; pos.z = 0; cf.transform.position = pos + new Vector3(0, -0.5f, 0); cf.SetActive(true); });
+        cakeOnScreenAnimation = DOVirtual.DelayedCall(speed * 0.9f, () => { GameObject creamSplash = GameManager.gm.CreateCreamSplash(); var pos = transform.position; pos.z = 0; creamSplash.transform.position = pos + new Vector3(0, -0.5f, 0); creamSplash.SetActive(true); });
         scaleMove = transform.DOScale(CakeProperties.GetFinalScale(), speed).OnComplete(() => RemoveCake());
     }
 

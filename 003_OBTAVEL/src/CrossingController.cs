@@ -153,7 +153,7 @@ public class CrossingController : GameControllerBase
             case CrossingState.Empthy:
                 if (_persons.Any((p)=>p.crossingState == CrossingState.PreCrossing))
                 return;
-                if (_persons.Any((p) => p.behindScreen) && !personCrossing.behindScreen) MovePersonCloser3х4(person.transform.position);
+                if (_persons.Any((p) => p.behindScreen) && !personCrossing.behindScreen) MovePersonCloser3x4(person.transform.position);
                 MovePersonToPrePosition(personCrossing);
                 break;
             case CrossingState.OnTree:
@@ -172,7 +172,7 @@ public class CrossingController : GameControllerBase
         person.SetInteractible(false);
     }
 
-    private void MovePersonCloser3х4(Vector3 position)
+    private void MovePersonCloser3x4(Vector3 position)
     {
         List<PersonCrossing> persons = _persons.Where(p => p.behindScreen).ToList();
 

@@ -64,7 +64,7 @@ public class FrontCharacter : Character
 
     private void SetClothes()
     {
-        List<string> allUseNew = new List<string>() { "George" };
+        List<string> hippoFamily = new List<string>() { "George" };
         Dictionary<string, PersonType> nameToPersonType = new Dictionary<string, PersonType>
         {
             {"George", PersonType.George},
@@ -77,7 +77,7 @@ public class FrontCharacter : Character
         personType = nameToPersonType[properties.skin];
         personBase.Init();
         personBase.ResetFullClothes();
-        if (allUseNew.Contains(properties.skin))
+        if (hippoFamily.Contains(properties.skin))
         {
             personBase.SetHippoFamilyClothes();
         }

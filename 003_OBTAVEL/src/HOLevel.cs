@@ -128,9 +128,9 @@ public class HOLevel : MonoBehaviour
     {
         // Returns the indicator icon's world position shifted by the object's own offset.
         ProgressIndicator indicator = UIHOManager.Instance.GetProgressIndicator();
-        Vector3 target_transform = indicator.GetIconPosition();
-        target_transform += ho.GetOffset();
-        return target_transform;
+        Vector3 target_position = indicator.GetIconPosition();
+        target_position += ho.GetOffset();
+        return target_position;
     }
 
     private void FillSpawnList()
@@ -160,11 +160,11 @@ public class HOLevel : MonoBehaviour
     private bool IsLevelComplete()
     {
         int completed = 0;
-        foreach (HObjectTask obj in _etalonTask.objectTasks)
+        foreach (HObjectTask required_task in _etalonTask.objectTasks)
         {
-            HObjectTask new_task = _currentTask.objectTasks.First(t => t.type == obj.type);
+            HObjectTask found_task = _currentTask.objectTasks.First(t => t.type == required_task.type);
             // A type only counts as done when its found count equals the required count exactly.
-            if (new_task.count == obj.count) completed++;
+            if (found_task.count == required_task.count) completed++;
         }
         return completed == _etalonTask.objectTasks.Count;
     }
