@@ -84,7 +84,6 @@ public class BoilerGameController : GameControllerBase
             george.Throw(() =>
             {
                 var curFilling = _progressIndicator.GetFillingValue();
-                var newFilling = _deltaMFilling;
                 
                 dropInColdron.Play();
                 mama_animator.SwitchAnimation(AnimatorState.fright, false, () =>
@@ -105,7 +104,7 @@ public class BoilerGameController : GameControllerBase
                         _indicatorProgressPeriod.SwitchEnabled();
                     });
                 });
-                _progressIndicator.SetFillAmount(curFilling + newFilling, SpeedMode.Slow);
+                _progressIndicator.SetFillAmount(curFilling + _deltaMFilling, SpeedMode.Slow);
                 _mamaPeriod.SwitchEnabled();
             });
         }, false);

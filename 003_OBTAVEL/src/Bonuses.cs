@@ -165,7 +165,7 @@ public class Bonuses : MonoBehaviour
             timer -= 0.1f;
 
             if (currentBonusAnimation == (int)bonusType)
-                UIManager.uim.RefreshBonusPanel((float)timer / (float)doubleBonusTime);
+                UIManager.uim.RefreshBonusPanel(timer / (float)doubleBonusTime);
 
             yield return new WaitForSeconds(0.1f);
         }
@@ -200,7 +200,7 @@ public class Bonuses : MonoBehaviour
             timer -= 0.1f;
 
             if (currentBonusAnimation == (int)bonusType)
-                UIManager.uim.RefreshBonusPanel((float)timer / (float)infinitBonusTime);
+                UIManager.uim.RefreshBonusPanel(timer / (float)infinitBonusTime);
 
             yield return new WaitForSeconds(0.1f);
         }
@@ -234,7 +234,7 @@ public class Bonuses : MonoBehaviour
             timer -= 0.1f;
 
             if (currentBonusAnimation == (int)bonusType)
-                UIManager.uim.RefreshBonusPanel((float)timer / (float)helmetBonusTime);
+                UIManager.uim.RefreshBonusPanel(timer / (float)helmetBonusTime);
 
             yield return new WaitForSeconds(0.1f);
         }

@@ -53,14 +53,10 @@ public class CameraController : MonoBehaviour
         // example, size 5 at 1920×1080 gives 5·1920/1080 ≈ 8.89.
         float camera_width = Camera.main.orthographicSize * Screen.width / Screen.height;
 
-        float position;
-
         // Moving the centre half a view width inward lines the camera's edge up with the sprite's
         // edge. For example, a left border of -20 with a half width of 8.89 puts the centre at
         // -11.11.
-        position = object_border + (side == SnapSide.Left ? camera_width : -camera_width);
-
-        return position;
+        return object_border + (side == SnapSide.Left ? camera_width : -camera_width);
     }   
 
     public void SetFocusDuration(float focusDuration)

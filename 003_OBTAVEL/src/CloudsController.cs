@@ -23,7 +23,6 @@ public class CloudsController : MonoBehaviour
         {
             var cloud = _clouds.ElementAt(i);
             var renderer = _cloudsRendrers.ElementAt(i);
-            var buffPosition = cloud.transform.position;
             var buffDirection = _direction == MoveDiraction.Left ? -cloud.transform.right : cloud.transform.right;
             cloud.transform.position += buffDirection * _speed * Time.deltaTime;
             BoundControll(renderer);
