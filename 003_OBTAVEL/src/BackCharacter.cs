@@ -95,8 +95,8 @@ public class BackCharacter : Character
     private void SetClothes()
     {
         var hippo_family = new List<string> { "George" };
-        var persons = characterAnimationController.GetComponent<PersonBase>();
-        persons.Init();
+        var personBase = characterAnimationController.GetComponent<PersonBase>();
+        personBase.Init();
         
         var skin_to_person_type = new Dictionary<string, PersonType>()
         {
@@ -111,11 +111,11 @@ public class BackCharacter : Character
         
         if(hippo_family.Contains(properties.skin))
         {
-            persons.SetHippoFamilyClothes();
+            personBase.SetHippoFamilyClothes();
         }
         else
         {
-            persons.SetOtherCharactersClothes();
+            personBase.SetOtherCharactersClothes();
         }
     }
 
@@ -167,7 +167,7 @@ public class BackCharacter : Character
 		string laugh_lying = CharacterProperties.Animation.laugh_lying.ToString();
 
         characterAnimationController.state.SetAnimation(0, gets_hit, false);
-        characterAnimationController.state.AddAnimation(0,shooter_fall, false, 0.365f - 0f);
+        characterAnimationController.state.AddAnimation(0,shooter_fall, false, 0.365f);
         characterAnimationController.state.AddAnimation(0, laugh_lying, true, 0.6f);
 		if(wasKilled)
 		{

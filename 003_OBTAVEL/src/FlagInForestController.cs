@@ -141,7 +141,6 @@ public class FlagInForestController : GameControllerBase {
        
     private void FirstPart()
     {
-        var points = _firstPath.Select(point => point.transform.position).ToList();
         for (int i=0; i<_persons.Count; i++) {
             var person = _persons.ElementAt(i);
             var person_movement = person.GetPersonMovement();
@@ -219,15 +218,15 @@ public class FlagInForestController : GameControllerBase {
 
     private void ThirdPart()
     {
-        var person_1 = GetPerson(PersonType.Hippo);
-        var person_2 = GetPerson(PersonType.Leonard); 
-        var person_3 = GetPerson(PersonType.Josie);
+        var hippo = GetPerson(PersonType.Hippo);
+        var papa = GetPerson(PersonType.Leonard); 
+        var mama = GetPerson(PersonType.Josie);
 
-        var hippo_talker = person_1.GetPersonTalker();
-        var papa_talker = person_2.GetPersonTalker();
-        var mama_talker = person_3.GetPersonTalker();
+        var hippo_talker = hippo.GetPersonTalker();
+        var papa_talker = papa.GetPersonTalker();
+        var mama_talker = mama.GetPersonTalker();
 
-        person_1.SetLookAt(LookAt.Left);
+        hippo.SetLookAt(LookAt.Left);
 
         hippo_talker.TalkPhrases(new PhraseSetController(hippo_first_phrases_set, AnimatorState.Idle, 
             AnimatorState.idle_talk, true), () => {
@@ -328,12 +327,12 @@ public class FlagInForestController : GameControllerBase {
 
     private void GameEnd()
     {
-        var person_1 = GetPerson(PersonType.Hippo);
-        var person_2 = GetPerson(PersonType.Leonard);
-        var person_3 = GetPerson(PersonType.Josie);
-        var hippo_talker = person_1.GetPersonTalker();
-        var papa_talker = person_2.GetPersonTalker();
-        var mama_talker = person_3.GetPersonTalker();
+        var hippo = GetPerson(PersonType.Hippo);
+        var papa = GetPerson(PersonType.Leonard);
+        var mama = GetPerson(PersonType.Josie);
+        var hippo_talker = hippo.GetPersonTalker();
+        var papa_talker = papa.GetPersonTalker();
+        var mama_talker = mama.GetPersonTalker();
 
         hippo_talker.TalkPhrases(new PhraseSetController(hippo_fifh_phrases_set, AnimatorState.Idle, AnimatorState.idle_talk, true), () => {
             papa_talker.TalkPhrases(new PhraseSetController(papa_fifth_phrases_set, AnimatorState.Idle, AnimatorState.idle_talk, true), () => {
