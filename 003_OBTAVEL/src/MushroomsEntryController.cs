@@ -167,12 +167,11 @@ public class MushroomsEntryController : GameControllerBase
 
         movements.ForEach(delegate(PersonMovement movement)
         {
-            PersonMovement m = movement;
-            Vector3 p =first_position + Vector3.up * UnityEngine.Random.Range(-1.5f, -0.75f);
+            Vector3 target =first_position + Vector3.up * UnityEngine.Random.Range(-1.5f, -0.75f);
             
-            m.MoveTo(p, delegate()
+            movement.MoveTo(target, delegate()
             {
-                m.MoveTo(m.transform.position + new Vector3(_moveOffset, 0.0f, 0.0f), null, AnimatorState.wade, AnimatorState.Idle);
+                movement.MoveTo(movement.transform.position + new Vector3(_moveOffset, 0.0f, 0.0f), null, AnimatorState.wade, AnimatorState.Idle);
             }, AnimatorState.walk, AnimatorState.Idle, _sorter.SortingObjects);
         });
 

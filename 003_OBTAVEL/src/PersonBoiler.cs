@@ -39,8 +39,7 @@ public class PersonBoiler : PersonBase
     {
         _wasCached = false;
         _currentThrowPoint = _throwPoints.GetRandomElement();
-        var position = _currentThrowPoint.transform.position;
-        transform.position = position;
+        transform.position = _currentThrowPoint.transform.position;
         var lookAt = _targetThrowing.position.x < transform.position.x ? LookAt.Right : LookAt.Left;
         SetLookAt(lookAt);
         SetInteractible(isInteractible);

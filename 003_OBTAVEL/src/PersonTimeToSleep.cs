@@ -37,12 +37,12 @@ public class PersonTimeToSleep : PersonBase
     public void LoopMoveInZone(Zone moveZone)
     {
         Vector3 point = moveZone.GetRandomPoint(_lastPosition);
-        _personMovement.MoveTo(point, new TweenCallback(() => {
+        _personMovement.MoveTo(point, () => {
             if (Random.Range(0, 2) == 0)
                 RandomAction();
             else
                 LoopMoveInZone(moveZone);
-        }), AnimatorState.walk, AnimatorState.Idle, null);
+        }, AnimatorState.walk, AnimatorState.Idle, null);
 
         _lastPosition = point;
         _moveZone = moveZone;

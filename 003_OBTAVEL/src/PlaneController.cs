@@ -48,7 +48,7 @@ public class PlaneController : MonoBehaviour
         Tween path_tween = null;
         path_tween = transform.DOPath(path_positions, duration).SetEase(Ease.Linear)
             .OnWaypointChange(a => {
-                int angle = path_positions.ElementAt(current_point).x > transform.position.x ? (int)0 : 180;
+                int angle = path_positions.ElementAt(current_point).x > transform.position.x ? 0 : 180;
                 transform.DORotate(new Vector3(0,angle,0), 0.1f);
                 
                 if (isMissionComplete && current_point == 8) 

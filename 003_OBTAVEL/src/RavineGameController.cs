@@ -138,8 +138,7 @@ public class RavineGameController : GameControllerBase
 
 	private void ChangeCameraFocus ( Vector3 cameraPosition )
 	{
-		float _cameraZoom = Camera.main.orthographicSize;
-		_cameraController.FocusOn ( cameraPosition, _cameraZoom, null, FocusMode.Slow );
+		_cameraController.FocusOn ( cameraPosition, Camera.main.orthographicSize, null, FocusMode.Slow );
 	}
 
 	private void PersonsFirstPart()
@@ -276,9 +275,7 @@ public class RavineGameController : GameControllerBase
 
 	private void OnPapaTap ( PersonBase papa )
 	{
-		PersonRavine _papa = papa as PersonRavine;
-
-		_papa.MakeStep();
+		(papa as PersonRavine).MakeStep();
 	}
 
 	private void OnOtherSideReached()
@@ -345,9 +342,7 @@ public class RavineGameController : GameControllerBase
 
 		foreach ( PersonBase person in persons )
 		{
-			PersonBase pers = person;
-
-			PersonMovement movement = pers.GetPersonMovement();
+			PersonMovement movement = person.GetPersonMovement();
 
 			movement.SetSpeed ( 4 );
 
@@ -357,7 +352,7 @@ public class RavineGameController : GameControllerBase
 																	  		Vector3 target = _targetsAfterBridge.ElementAt( survivors_number++ ).position;
 
 																	  		movement.MoveTo( target, 
-																	  				()=>{ pers.SetLookAt( LookAt.Left );
+																	  				()=>{ person.SetLookAt( LookAt.Left );
 
 																							if ( _persons.All( p => _idleStates.Contains (p.GetPersonState()) ) )
 																							{

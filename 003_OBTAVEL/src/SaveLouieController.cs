@@ -170,7 +170,6 @@ public class SaveLouieController : GameControllerBase
 
 	private void FirstPart()
 	{
-		var pathPositions = _firstPath.Select(point => point.transform.position).ToList();
 		var cameraFocus = new Vector3(13.5f,3);
 
 		foreach (var person in _personsExceptLouie)

@@ -87,7 +87,7 @@ public class UIManager : MonoBehaviour
         }
         else
         {
-            timerText.text += "0" + (int)(time % 60); ;
+            timerText.text += "0" + (int)(time % 60);
         }
     }
 
