@@ -21,11 +21,11 @@ public class ObjectsSorter : MonoBehaviour
     void FillObjectContainer()
     {
         _objectsContainer.Clear();
-        _sortingObjects.ForEach(obj => 
+        _sortingObjects.ForEach(sortingObject => 
         {
-            List<SortingSave> _sortingObjects = new List<SortingSave>();
-            StartCoroutine(OverrideAllChildren(obj, _sortingObjects));
-            _objectsContainer.Add(new ObjectContainer(obj, _sortingObjects));
+            List<SortingSave> sortingSaves = new List<SortingSave>();
+            StartCoroutine(OverrideAllChildren(sortingObject, sortingSaves));
+            _objectsContainer.Add(new ObjectContainer(sortingObject, sortingSaves));
         });
     }
     
@@ -34,9 +34,9 @@ public class ObjectsSorter : MonoBehaviour
         SortingByY();
 
         int start_order = startOrder;
-        _objectsContainer.ForEach(obj =>
+        _objectsContainer.ForEach(container =>
         {
-            start_order = obj.SetOrders(start_order);
+            start_order = container.SetOrders(start_order);
         });
     }
 
@@ -64,12 +64,12 @@ public class ObjectsSorter : MonoBehaviour
         _objectsContainer.Reverse();
     }
     
-    IEnumerator OverrideAllChildren(Transform parent, List<SortingSave> _sortingObjects)
+    IEnumerator OverrideAllChildren(Transform parent, List<SortingSave> sortingSaves)
     {
         if (parent.GetComponent<SpriteRenderer>())
         {
             SortingSave sorting = new SortingSave(parent.GetComponent<SpriteRenderer>());
-            _sortingObjects.Add(sorting);
+            sortingSaves.Add(sorting);
         }
 
         foreach (Transform child in parent)
@@ -77,11 +77,11 @@ public class ObjectsSorter : MonoBehaviour
             if (child.GetComponent<SpriteRenderer>())
             {
                 SortingSave sorting = new SortingSave(child.GetComponent<SpriteRenderer>());
-                _sortingObjects.Add(sorting);
+                sortingSaves.Add(sorting);
             }
             if (IsHasChildren(child))
             {
-                StartCoroutine(OverrideAllChildren(child, _sortingObjects));
+                StartCoroutine(OverrideAllChildren(child, sortingSaves));
             }
         }
 
@@ -96,9 +96,9 @@ public class ObjectsSorter : MonoBehaviour
     private int GetOrderRange()
     {
         int start_order = startOrder;
-        _objectsContainer.ForEach(obj =>
+        _objectsContainer.ForEach(container =>
         {
-            start_order = obj.GetObjectRange(start_order);
+            start_order = container.GetObjectRange(start_order);
         });
 
         return start_order;

@@ -22,11 +22,11 @@ public class SpineSorter : MonoBehaviour
 
     void FillObjectContainer()
     {
-        _sortingObjects.ForEach(obj => 
+        _sortingObjects.ForEach(sortingObject => 
         {
-            List<SpineSortingSave> _sortingObjects = new List<SpineSortingSave>();
-            StartCoroutine(OverrideAllChildren(obj, _sortingObjects));
-            _objectsContainer.Add(new SpineObjectContainer(obj, _sortingObjects, _sortStep));
+            List<SpineSortingSave> sortingSaves = new List<SpineSortingSave>();
+            StartCoroutine(OverrideAllChildren(sortingObject, sortingSaves));
+            _objectsContainer.Add(new SpineObjectContainer(sortingObject, sortingSaves, _sortStep));
         });
     }
 
@@ -49,9 +49,9 @@ public class SpineSorter : MonoBehaviour
         SortingByY();
 
         int start_order = _startOrder;
-        _objectsContainer.ForEach(obj =>
+        _objectsContainer.ForEach(container =>
         {
-            start_order = obj.SetOrders(start_order);
+            start_order = container.SetOrders(start_order);
         });
     }
 
@@ -81,12 +81,12 @@ public class SpineSorter : MonoBehaviour
 
     
 
-    IEnumerator OverrideAllChildren(Transform parent, List<SpineSortingSave> _sortingObjects)
+    IEnumerator OverrideAllChildren(Transform parent, List<SpineSortingSave> sortingSaves)
     {
         if (parent.GetComponent<MeshRenderer>())
         {
             SpineSortingSave sorting = new SpineSortingSave(parent.GetComponent<MeshRenderer>());
-            _sortingObjects.Add(sorting);
+            sortingSaves.Add(sorting);
         }
 
         foreach (Transform child in parent)
@@ -94,11 +94,11 @@ public class SpineSorter : MonoBehaviour
             if (child.GetComponent<MeshRenderer>())
             {
                 SpineSortingSave sorting = new SpineSortingSave(child.GetComponent<MeshRenderer>());
-                _sortingObjects.Add(sorting);
+                sortingSaves.Add(sorting);
             }
             if (IsHasChildren(child))
             {
-                StartCoroutine(OverrideAllChildren(child, _sortingObjects));
+                StartCoroutine(OverrideAllChildren(child, sortingSaves));
             }
         }
 
