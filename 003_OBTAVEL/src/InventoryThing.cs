@@ -59,8 +59,8 @@ public class InventoryThing : MonoBehaviour, IPointerDownHandler
 
     public void WrongThing()
     {
-        List<float> list = new List<float> { -250, 250 };
-        Vector3 bottom_position = new Vector3 ( rectTransform.anchoredPosition.x + list.ElementAt(UnityEngine.Random.Range(0, list.Count)), 
+        List<float> sideOffsets = new List<float> { -250, 250 };
+        Vector3 bottom_position = new Vector3 ( rectTransform.anchoredPosition.x + sideOffsets.ElementAt(UnityEngine.Random.Range(0, sideOffsets.Count)), 
                                                 rectTransform.anchoredPosition.y - 500 );
 
         Sequence sequence = DOTween.Sequence();

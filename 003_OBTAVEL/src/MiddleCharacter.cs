@@ -90,16 +90,16 @@ public class MiddleCharacter : Character
 
     void State_Start()
     {
-         string current = characterAnimationController.state.GetCurrent(0).Animation.Name;
-         if (current.Equals("Idle"))
+         string animationName = characterAnimationController.state.GetCurrent(0).Animation.Name;
+         if (animationName.Equals("Idle"))
          {
              SetClothes();
          }
      }
      void State_End()
      {
-        string current = characterAnimationController.state.GetCurrent(0).Animation.Name;
-        if (current.Equals("shoot"))
+        string animationName = characterAnimationController.state.GetCurrent(0).Animation.Name;
+        if (animationName.Equals("shoot"))
          {
             GameObject cakeInstance = Instantiate(GameManager.gm.cakePrefab, cakePosition.transform.position, transform.rotation);
             cakeInstance.GetComponent<Cake>().Initialize(currentCakeLevel, false);

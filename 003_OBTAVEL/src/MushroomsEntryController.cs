@@ -72,9 +72,9 @@ public class MushroomsEntryController : GameControllerBase
             IEnumerable<PersonSpineTalker> fPersonTalkers = fPersons.Select(person => person.GetPersonTalker());
             IEnumerable<PersonSpineTalker> fTalkingPersons = fPersonTalkers.Where(person => person.isTalking);
 
-            foreach (PersonSpineTalker pt in fTalkingPersons)
+            foreach (PersonSpineTalker talker in fTalkingPersons)
             {
-                pt.StopPhrases(true, AnimatorState.Idle);
+                talker.StopPhrases(true, AnimatorState.Idle);
             }
         }
     }

@@ -101,9 +101,9 @@ public class MushroomsGameController : GameControllerBase
             IEnumerable<PersonSpineTalker> fPersonTalkers = fPersons.Select(person => person.GetPersonTalker());
             IEnumerable<PersonSpineTalker> fTalkingPersons = fPersonTalkers.Where(person => person.isTalking);
 
-            foreach (PersonSpineTalker pt in fTalkingPersons)
+            foreach (PersonSpineTalker talker in fTalkingPersons)
             {
-                pt.StopPhrases(true, AnimatorState.Idle);
+                talker.StopPhrases(true, AnimatorState.Idle);
             }
         }
     }
@@ -189,11 +189,11 @@ public class MushroomsGameController : GameControllerBase
         PersonSpineAnimator george_animator = GetPerson(PersonType.George).GetPersonAnimator();
 
         Mushroom first_mushroom = _mushrooms.First(m => m.size == MushroomSize.First);
-        Transform bp = first_mushroom.GetBindingPoint();
+        Transform bindingPoint = first_mushroom.GetBindingPoint();
 
         george_animator.SwitchAnimation(AnimatorState.jump_up, false);
         float dur = george_animator.GetCurrentAnimationDuration();
-        george_animator.transform.DOJump(bp.position, 1.0f, 1, dur).SetEase(Ease.Linear).OnComplete(delegate ()
+        george_animator.transform.DOJump(bindingPoint.position, 1.0f, 1, dur).SetEase(Ease.Linear).OnComplete(delegate ()
         {
             first_mushroom.TouchAnimation();
             george_animator.SwitchAnimation(AnimatorState.Idle, true);

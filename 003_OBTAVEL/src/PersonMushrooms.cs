@@ -39,10 +39,10 @@ public class PersonMushrooms : PersonBase
     {
         if (state == PersonState.Jump)
         {
-            Transform bp = _currentMushroom.GetBindingPoint();
+            Transform bindingPoint = _currentMushroom.GetBindingPoint();
 
-            Vector3 jumpPosition = bp.position + GetNextJumpHeight() * Vector3.up;
-            Vector3 targetPosition = direction == FlyingDirection.Down ? bp.position : jumpPosition;
+            Vector3 jumpPosition = bindingPoint.position + GetNextJumpHeight() * Vector3.up;
+            Vector3 targetPosition = direction == FlyingDirection.Down ? bindingPoint.position : jumpPosition;
             float distance = Vector2.Distance(transform.position, targetPosition);
 
             if (distance > 0.05f)

@@ -25,7 +25,7 @@ public class PersonRavine : PersonBase
     public void MakeStep()
     {
         float step_duration = _personAnimator.GetSpecificAnimationDuration(AnimatorState.right_step);
-        Vector3 onPos = _stepsPoints.ElementAt(_currentStep).position;
+        Vector3 stepPosition = _stepsPoints.ElementAt(_currentStep).position;
                                                       //  Right              or               Left
         _personAnimator.SwitchAnimation(_nextStep, false, () =>
         {
@@ -67,7 +67,7 @@ public class PersonRavine : PersonBase
         });
 
         SetInteractible(false);
-        transform.DOMove(onPos, step_duration).SetEase(Ease.Linear);
+        transform.DOMove(stepPosition, step_duration).SetEase(Ease.Linear);
         AudioController.PlaySound("step_short", StreamGroup.FX);
     }
 }

@@ -193,14 +193,14 @@ public class SaveLouieController : GameControllerBase
 		StartCoroutine(_ScreamWaiter(() =>
 		{
 			AudioController.PlaySound("racoon_cry");
-            foreach (var personException in _personsExceptLouie)
+            foreach (var person in _personsExceptLouie)
 			{
-				var personAnimator = personException.GetPersonAnimator();
-				var personMovement = personException.GetPersonMovement();
+				var personAnimator = person.GetPersonAnimator();
+				var personMovement = person.GetPersonMovement();
 				var randomIdle = _idleStates.GetRandomElement();
 
 				personMovement.Stop();
-				personException.SetLookAt(LookAt.Left);
+				person.SetLookAt(LookAt.Left);
                 personAnimator.SwitchAnimation(AnimatorState.fright, false, () => personAnimator.SwitchAnimation(randomIdle));
             }
 
@@ -352,9 +352,9 @@ public class SaveLouieController : GameControllerBase
             _rope.isActive = true;
             _rope.SetLayer("Middle", 0);
 
-            foreach (var personException in _personsExceptLouie)
+            foreach (var person in _personsExceptLouie)
             {
-                var personAnimator = personException.GetPersonAnimator();
+                var personAnimator = person.GetPersonAnimator();
 
                 personAnimator.SwitchAnimation(AnimatorState.draw_out_idel);
             }

@@ -128,12 +128,12 @@ public class TiesDistributionController : GameControllerBase
         base.Update();
         if(Input.GetMouseButtonDown(0) && skipPhrasesByTap)
         {
-            var waiters = _persons.Where(person => person.GetPersonTalker())
+            var talkers = _persons.Where(person => person.GetPersonTalker())
                 .Select(person => person.GetPersonTalker())
-                .Where(person => person.isTalking);
-            foreach (var waiter in waiters)
+                .Where(talker => talker.isTalking);
+            foreach (var talker in talkers)
             {
-                waiter.StopPhrases(true);
+                talker.StopPhrases(true);
             }
         }
     }
