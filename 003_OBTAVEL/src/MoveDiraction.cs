@@ -1,8 +1,8 @@
+/// <summary>
+/// Horizontal movement direction; Right is zero, the same order as LookAt.
+/// </summary>
 public enum MoveDiraction
 {
-    /// <summary>
-    /// Horizontal movement direction; Right is zero, the same order as LookAt.
-    /// </summary>
     Right,
     Left
 }

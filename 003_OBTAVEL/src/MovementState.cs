@@ -1,8 +1,8 @@
+/// <summary>
+/// Whether movement logic is set up; it defaults to NonInitialized.
+/// </summary>
 public enum MovementState
 {
-    /// <summary>
-    /// Whether movement logic is set up; it defaults to NonInitialized.
-    /// </summary>
     NonInitialized,
     Initialized
 }

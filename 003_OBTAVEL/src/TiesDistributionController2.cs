@@ -71,7 +71,7 @@ public class PersonTiesDistribution2 : PersonBase
             _personAnimator.SwitchAnimation(_jumpStates[1], false);
         });
 
-        Vector3 target = transform.position + 2*((int)lookAt == 0 ? Vector3.right : Vector3.left);
+        Vector3 target = transform.position + 2*(lookAt == LookAt.Right ? Vector3.right : Vector3.left);
         transform.DOJump(target, 0.5f, 1, duration).SetEase(Ease.Linear).OnComplete(OnComplete);
     }
 
