@@ -170,7 +170,6 @@ public class SaveLouieController : GameControllerBase
 
 	private void FirstPart()
 	{
-		var pathPositions = _firstPath.Select(point => point.transform.position).ToList();
 		var cameraFocus = new Vector3(13.5f,3);
 
 		foreach (var person in _personsExceptLouie)
@@ -194,14 +193,14 @@ public class SaveLouieController : GameControllerBase
 		StartCoroutine(_ScreamWaiter(() =>
 		{
 			AudioController.PlaySound("racoon_cry");
-            foreach (var personException in _personsExceptLouie)
+            foreach (var person in _personsExceptLouie)
 			{
-				var personAnimator = personException.GetPersonAnimator();
-				var personMovement = personException.GetPersonMovement();
+				var personAnimator = person.GetPersonAnimator();
+				var personMovement = person.GetPersonMovement();
 				var randomIdle = _idleStates.GetRandomElement();
 
 				personMovement.Stop();
-				personException.SetLookAt(LookAt.Left);
+				person.SetLookAt(LookAt.Left);
                 personAnimator.SwitchAnimation(AnimatorState.fright, false, () => personAnimator.SwitchAnimation(randomIdle));
             }
 
@@ -353,9 +352,9 @@ public class SaveLouieController : GameControllerBase
             _rope.isActive = true;
             _rope.SetLayer("Middle", 0);
 
-            foreach (var personException in _personsExceptLouie)
+            foreach (var person in _personsExceptLouie)
             {
-                var personAnimator = personException.GetPersonAnimator();
+                var personAnimator = person.GetPersonAnimator();
 
                 personAnimator.SwitchAnimation(AnimatorState.draw_out_idel);
             }

@@ -71,7 +71,7 @@ public class PersonTiesDistribution2 : PersonBase
             _personAnimator.SwitchAnimation(_jumpStates[1], false);
         });
 
-        Vector3 target = transform.position + 2*((int)lookAt == 0 ? Vector3.right : Vector3.left);
+        Vector3 target = transform.position + 2*(lookAt == LookAt.Right ? Vector3.right : Vector3.left);
         transform.DOJump(target, 0.5f, 1, duration).SetEase(Ease.Linear).OnComplete(OnComplete);
     }
 
@@ -167,12 +167,12 @@ public class TiesDistribution2Controller : GameControllerBase
         base.Update();
         if(Input.GetMouseButtonDown(0) && skipPhrasesByTap)
         {
-            var waiters = _persons.Where(person => person.GetPersonTalker())
+            var talkers = _persons.Where(person => person.GetPersonTalker())
                 .Select(person => person.GetPersonTalker())
-                .Where(person => person.isTalking);
-            foreach (var waiter in waiters)
+                .Where(talker => talker.isTalking);
+            foreach (var talker in talkers)
             {
-                waiter.StopPhrases(true);
+                talker.StopPhrases(true);
             }
         }
     }
