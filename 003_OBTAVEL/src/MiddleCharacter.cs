@@ -71,13 +71,13 @@ public class MiddleCharacter : Character
             {"PumaPapa", PersonType.Toni},
             {"DogSon", PersonType.Mark}
         };
-        List<string> allUseNew = new List<string>() { "George" };
+        List<string> hippoFamily = new List<string>() { "George" };
         var personBase = characterAnimationController.GetComponent<PersonBase>();
         personBase.type = nameToPersonType[properties.skin];
         personBase.Init();
         personType = personBase.type;
 
-        if (allUseNew.Contains(properties.skin))
+        if (hippoFamily.Contains(properties.skin))
         {
             personBase.SetHippoFamilyClothes();
         }
