@@ -98,12 +98,6 @@ namespace DG.Tweening
 			return list.Count > 0 ? list : null;
 		}
 
-		public static List<Tween> PausedTweens()
-		{
-			var list = tweens.FindAll(t => t.active && !t.inSequence && !t.playing);
-			return list.Count > 0 ? list : null;
-		}
-
 		public static void Clear(bool destroy = false)
 		{
 			foreach (var t in tweens) t.DoKill(true);
