@@ -8,6 +8,7 @@ using Spine.Unity;
 using UnityEngine.UI;
 using System;
 using System.Linq;
+using OBTAVEL;
 using OBTAVEL.Audio;
 
 namespace MyLibrary
@@ -56,11 +57,11 @@ namespace MyLibrary
         public T GetRandomObject()
         {
             // Once every object has been handed out, the used set resets and the cycle starts
-            // over. With an empty list, the First call below throws.
+            // over. With an empty list, the pick below throws.
             if (usedObjects.Count() == objects.Count) usedObjects.Clear();
 
             // Returns an unused object picked at random.
-            T new_obj = objects.Where(o => !usedObjects.Contains(o)).OrderBy(o => UnityEngine.Random.value).First();
+            T new_obj = objects.Where(o => !usedObjects.Contains(o)).ToList().GetRandomElement();
             usedObjects.Add(new_obj);
 
             return new_obj;
