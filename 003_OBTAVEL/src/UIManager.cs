@@ -164,7 +164,7 @@ public class UIManager : MonoBehaviour
     public void ShowReloadHelp()
     {
         // The alpha is reset on every call because the previous DOFade left it at zero.
-        fingerSpriteRend.color = new Color(1, 1, 1, 1);
+        fingerSpriteRend.color = Color.white;
         fingerSpriteRend.gameObject.SetActive(true);
         // The scale tween and the fade run in parallel over 2 s; the finger object is hidden when
         // the scale tween ends.
